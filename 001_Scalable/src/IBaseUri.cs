@@ -1,0 +1,10 @@
+namespace Scalable
+{
+    /// <summary>
+    /// Returns the base address that clients build request addresses from.
+    /// </summary>
+    public interface IBaseUri
+    {
+        string Get();
+    }
+}

@@ -1,0 +1,113 @@
+using Reactive.Bindings;
+using Scalable.Extensions;
+using Scalable.Models;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
+
+namespace Scalable.ViewModels
+{
+    /// <summary>
+    /// Wraps one schedule for the list and timeline views, keeping IsAssigned and IsEnabled in
+    /// two-way sync with the model while Name only follows it.
+    /// </summary>
+    public class ScheduleAssignableViewModel : ViewModelBase
+    {
+        IScheduleAssignable assignable;
+        UserAccount account;
+        public ScheduleAssignableViewModel(IScheduleAssignable assignable, UserAccount account, bool loadPattern = true)
+        {
+            this.assignable = assignable;
+            this.account = account;
+            IsAssigned = assignable.ToReactivePropertyAsSynchronized(x => x.IsAssigned).AddTo(CompositeDisposable);
+            IsEnabled = assignable.ToReactivePropertyAsSynchronized(x => x.IsEnabled).AddTo(CompositeDisposable);
+            Name = assignable.ObserveProperty(x => x.Name).ToReactiveProperty().AddTo(CompositeDisposable);
+            // The list screen passes false, so Patterns stays null there and bindings to it must
+            // tolerate null.
+            if (loadPattern)
+            {
+                // Rebuilt whenever the master's Patterns changes; entries are sorted by day then
+                // time, so each day's elements come out in time order.
+                Patterns = assignable.Master.ObserveProperty(x => x.Patterns)
+                                    .Select(patterns =>
+                                    {
+                            //日、時刻の昇順ソート
+                            var patternsByDay = patterns.OrderBy(p => p.DayOfSchedule)
+                                                        .ThenBy(p => p.Time)
+                                                        .GroupBy(p => p.DayOfSchedule)
+                                                        .ToArray();
+                                        var pints = new List<PatternElement>();
+                                        // Once the day loop has run, flag is true at the start of
+                                        // every day, so a day that opens with Off is drawn as a
+                                        // zero-width mark instead of an Off span.
+                                        var flag = false;
+                                        foreach (var item in patternsByDay)
+                                        {
+                                            var patternsArray = item.ToArray();
+                                            flag = true;
+                                            // Windowed(2) pairs each entry with the next, so a
+                                            // span is known only up to the following entry; the
+                                            // last entry of the day is handled after the loop.
+                                            foreach (var pattern in patternsArray.Windowed(2))
+                                            {
+                                                var pf = pattern[0];
+                                                var pb = pattern[1];
+                                                PatternElement pint;
+                                                // On entries and a leading Off become zero-width
+                                                // marks (start equals end); only an Off that follows
+                                                // an Off span gets a bar to the next entry, e.g. Off
+                                                // at 8:00 then On at 9:30 gives 8.0 to 9.5.
+                                                if (pf.OnOff == PatternRunStop.On || (flag && pf.OnOff == PatternRunStop.Off))
+                                                {
+                                                    //見る場所に影響するのでOnは塗り潰し
+                                                    pint = new PatternElement(pf.DayOfSchedule, pf.Time.TotalHours, pf.Time.TotalHours, pf.Mode);
+                                                    flag = true;
+                                                }
+                                                else
+                                                {
+                                                    pint = new PatternElement(pf.DayOfSchedule, pf.Time.TotalHours, pb.Time.TotalHours, pf.Mode);
+                                                    flag = false;
+                                                }
+                                                pints.Add(pint);
+                                            }
+                                    //最後の要素
+                                    if (patternsArray.Length != 0)
+                                            {
+                                                // The last entry can only run to the end of the day,
+                                                // so an Off span is closed at 24.0; e.g. Off at
+                                                // 18:45 gives 18.75 to 24.0.
+                                                var last = patternsArray.Last();
+                                                PatternElement last_one;
+                                                // A day whose only entry is Off is also drawn as a
+                                                // mark, not as an all-day Off bar.
+                                                if (last.OnOff == PatternRunStop.On || (flag && last.OnOff == PatternRunStop.Off) || (patternsArray.Length == 1 && last.OnOff == PatternRunStop.Off))
+                                                {
+                                            //終日Onの場合、見る場所に影響するので塗り潰し
+                                            last_one = new PatternElement(last.DayOfSchedule, last.Time.Hours + last.Time.Minutes/60d , last.Time.Hours + last.Time.Minutes/60d, last.Mode);
+                                                }
+                                                else
+                                                {
+                                            //終日Offの場合
+                                            last_one = new PatternElement(last.DayOfSchedule, last.Time.Hours + last.Time.Minutes /60d , 24.0d, last.Mode);
+                                                }
+                                                pints.Add(last_one);
+                                            }
+                                        }
+                                        return pints.AsEnumerable();
+                                    })
+                                    .ToReadOnlyReactiveProperty().AddTo(CompositeDisposable);
+            }
+        }
+        public int Id => assignable.ScheduleId;
+        public ReactiveProperty<bool> IsAssigned { get; }
+        public ReactiveProperty<bool> IsEnabled { get; }
+        public ReactiveProperty<string> Name { get; }
+        public ReadOnlyReactiveProperty<IEnumerable<PatternElement>> Patterns { get; }
+        public bool IsEditable => assignable.MasterIsEditable;
+        /// <summary>
+        /// Both buttons need the account right and an editable master; losing either hides them.
+        /// </summary>
+        public bool ShowDeleteButton => UserAccountExtension.AllowDeleteSchedule(account) && IsEditable;
+        public bool ShowInfoButton => UserAccountExtension.AllowEditSchedule(account) && IsEditable;
+    }
+}

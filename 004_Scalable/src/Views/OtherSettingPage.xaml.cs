@@ -1,0 +1,41 @@
+using Reactive.Bindings;
+using Scalable.Controls;
+using Scalable.Model.Communication;
+using Scalable.Model.Ventilation;
+using Scalable.Resx;
+using Scalable.Services.Busyness;
+using System.Reactive.Linq;
+using System.Windows.Input;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace Scalable.Views
+{
+    public partial class OtherSettingPage : ContentPage, IGoBack
+    {
+        /// <summary>
+        /// Kept in BackCommandProperty, so XAML bindings and this setter write the same stored
+        /// value.
+        /// </summary>
+        public ICommand BackCommand
+        {
+            get { return (ICommand)GetValue(BackCommandProperty); }
+            set { SetValue(BackCommandProperty, value); }
+        }
+
+        /// <summary>
+        /// Same pattern as BackCommand, stored in AfterBackCommandProperty.
+        /// </summary>
+        public ICommand AfterBackCommand
+        {
+            get { return (ICommand)GetValue(AfterBackCommandProperty); }
+            set { SetValue(AfterBackCommandProperty, value); }
+        }
+
+        public OtherSettingPage()
+        {
+            InitializeComponent();
+
+
+        }
+    }
+}
