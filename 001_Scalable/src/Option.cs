@@ -52,4 +52,49 @@ namespace Scalable
                 () => Option<T>.None);
         }
     }
+
+    public struct Option<T> : IEquatable<Option<T>>
+    {
+        private readonly T value;
+
+        public Option(T value)
+        {
+            this.value = value;
+            IsSome = true;
+        }
+
+        public static Option<T> None => default(Option<T>);
+
+        public bool IsSome { get; }
+
+        public bool IsNone => !IsSome;
+
+        public T Value => IsSome ? value : throw new InvalidOperationException("The option has no value.");
+
+        public R Match<R>(Func<T, R> some, Func<R> none) => IsSome ? some(value) : none();
+
+        public void Match(Action<T> some, Action none)
+        {
+            if (IsSome) some(value); else none();
+        }
+
+        public Option<R> Map<R>(Func<T, R> f) => IsSome ? new Option<R>(f(value)) : Option<R>.None;
+
+        public Option<R> Bind<R>(Func<T, Option<R>> f) => IsSome ? f(value) : Option<R>.None;
+
+        public T GetOr(T defaultValue) => IsSome ? value : defaultValue;
+
+        public bool Equals(Option<T> other) =>
+            IsSome == other.IsSome && (IsNone || System.Collections.Generic.EqualityComparer<T>.Default.Equals(value, other.value));
+
+        public override bool Equals(object obj) => obj is Option<T> o && Equals(o);
+
+        public override int GetHashCode() => IsSome ? (value?.GetHashCode() ?? 0) : -1;
+
+        public static bool operator ==(Option<T> a, Option<T> b) => a.Equals(b);
+
+        public static bool operator !=(Option<T> a, Option<T> b) => !a.Equals(b);
+
+        public static implicit operator Option<T>(Option<PlaceHolder> none) => None;
+    }
 }

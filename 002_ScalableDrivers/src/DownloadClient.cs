@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Scalable.Logs;
-using Scalable.Service;
 using System;
 using System.Linq;
 using System.Net.Http;

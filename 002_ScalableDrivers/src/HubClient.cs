@@ -1,7 +1,6 @@
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json;
 using Scalable.Logs;
-using Scalable.Service;
 using Scalable.Utilities;
 using System;
 using System.Collections.Concurrent;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Scalable.Logs;
-using Scalable.Service;
 using Scalable.Utilities;
 using System;
 using System.Collections.Generic;
@@ -41,13 +40,13 @@ namespace Scalable.Drivers
             Result<AccessToken, ConnectionStatus> result = null;
 
             // With RetryCount 3, up to three attempts are made. The loop stops at the first
-            // success or at any failure other than Timeout.
+            // success or at any failure other than a timeout (NotConnect).
             int count = 1;
             while (count <= RetryCount)
             {
                 result = await TryGetTokenAsync(address, username, password, machineId, isAnonymous);
-                // A success maps to Success, so it also ends the loop.
-                if (result.GetFailOr(ConnectionStatus.Success) != ConnectionStatus.Timeout) { break; }
+                // A success maps to Connect, so it also ends the loop.
+                if (result.GetFailOr(ConnectionStatus.Connect) != ConnectionStatus.NotConnect) { break; }
 
                 count++;
             }
@@ -123,7 +122,7 @@ namespace Scalable.Drivers
             {
                 Log.Trace(exception);
 
-                return Result.Fail(ConnectionStatus.Timeout);
+                return Result.Fail(ConnectionStatus.NotConnect);
             }
             catch (Exception exception)
             {
@@ -154,9 +153,9 @@ namespace Scalable.Drivers
                 case "invalid_grant":
                     return ConnectionStatus.NotFound;
                 case "server_error":
-                    // Only server_error is mapped to NotAvailable; every other error code maps to
+                    // Only server_error is mapped to ServerError; every other error code maps to
                     // NotFound.
-                    return ConnectionStatus.NotAvailable;
+                    return ConnectionStatus.ServerError;
                 default:
                     return ConnectionStatus.NotFound;
             }

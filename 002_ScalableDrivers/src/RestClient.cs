@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Scalable.Json;
 using Scalable.Logs;
 using Scalable.Utilities;
 using Newtonsoft.Json;
@@ -227,7 +226,7 @@ namespace Scalable.Drivers
                 }
                 else
                 {
-                    return Option.Some(Unit.Default);
+                    return Option.Some(Unit._);
                 }
             }
             catch (Exception exception)
@@ -288,7 +287,7 @@ namespace Scalable.Drivers
                 {
                     return Option.None;
                 }
-                return Option.Some(Unit.Default);
+                return Option.Some(Unit._);
             }
             catch (Exception exception)
             {

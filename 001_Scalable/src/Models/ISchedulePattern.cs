@@ -22,7 +22,7 @@ namespace Scalable.Models
         Option<int> SetTemperature { get; set; }
 
         PatternInhibit Inhibit { get; }
-        Option<Scalable.Models.Inhibit> InhibitValue { get; set; }
+        Option<Scalable.Inhibit> InhibitValue { get; set; }
 
         PatternReturnBack ReturnBack { get; }
         Option<ReturnBackSetting> ReturnBackSetting { get; set; }

@@ -81,7 +81,7 @@ namespace Scalable.Models
         {
             var dto = new AcUnitDto
             {
-                OnOff = status.IsDrive ? RunStop.Stop : RunStop.Run
+                OnOff = status.IsDrive ? RunStop.On : RunStop.Off
             };
             dto.Id = Id;
             status.ResetOnOffFlag();

@@ -121,7 +121,7 @@ namespace Scalable.Models
         /// </summary>
         public PatternInhibit Inhibit =>
             this.inhibitValue.Value.Match(
-                v => v == Scalable.Models.Inhibit.Enable ? PatternInhibit.Enable : PatternInhibit.Prohibited,
+                v => v == Scalable.Inhibit.Enable ? PatternInhibit.Enable : PatternInhibit.Prohibited,
                 () => PatternInhibit.Keep);
 
         public Option<Inhibit> InhibitValue
