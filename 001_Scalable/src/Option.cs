@@ -17,7 +17,7 @@ namespace Scalable
             return value != null ? new Option<T>(value.Value) : Option<T>.None;
         }
 
-        public static Option<T> Some<T>(T value)
+        public static Option<T> Some<T>(this T value)
         {
             // Some wraps whatever it is given, with no null check.
             return new Option<T>(value);

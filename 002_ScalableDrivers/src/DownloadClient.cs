@@ -26,6 +26,9 @@ namespace Scalable.Drivers
         {
             get { return client; }
         }
+        /// <summary>The update server's base address; the start may point it at another server.</summary>
+        public static string UpdateServer { get; set; } = "https://updates.example";
+
         public string Address { get; set; }
         public AccessToken Token { get; set; }
         public string DeviceId { get; set; }
@@ -42,7 +45,7 @@ namespace Scalable.Drivers
         {
             try
             {
-                var response = await Client.GetAsync(@"https://updates.example/packages/version.aspx?type=controller");
+                var response = await Client.GetAsync(UpdateServer + "/packages/version.aspx?type=controller");
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -86,7 +89,7 @@ namespace Scalable.Drivers
                 // sent.
                 Client.Timeout = TimeSpan.FromSeconds(180);
 
-                var response = await Client.GetAsync(@"https://updates.example/packages/latest.aspx?type=controller");
+                var response = await Client.GetAsync(UpdateServer + "/packages/latest.aspx?type=controller");
 
                 if (!response.IsSuccessStatusCode)
                 {

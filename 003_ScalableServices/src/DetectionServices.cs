@@ -17,14 +17,20 @@ namespace Scalable.Services
     public class IntranetDetectionService : IDetectionService
     {
         private readonly string DetectingTarget = "BMS-IWF0320";
+
+        /// <summary>Where the discovery request is sent; the start may point it at another address.</summary>
+        public static string DiscoveryGroup { get; set; } = "224.0.0.1";
+
+        public static int DiscoveryPort { get; set; } = 31048;
+
         /// <summary>
         /// Broadcasts a discovery request, collects replies for 10 seconds, and returns the unique
         /// addresses sorted.
         /// </summary>
         public async Task<Result<Destination[], ConnectionStatus>> GetAddresses(string username, string password)
         {
-            var port = 31048;
-            var group = "224.0.0.1";
+            var port = DiscoveryPort;
+            var group = DiscoveryGroup;
             var results = new List<string>();
             using (var receiver = new UdpSocketMulticastClient()) {
                 try {
@@ -48,7 +54,7 @@ namespace Scalable.Services
                     await Task.Delay(10000);
                 } catch (Sockets.Plugin.Abstractions.SocketException) {
                     await Task.Delay(500);
-                    return Result.NewFail<Destination[], ConnectionStatus>(ConnectionStatus.Unknown);
+                    return Result.NewFail<Destination[], ConnectionStatus>(ConnectionStatus.None);
                 }
             };
             results.Sort();

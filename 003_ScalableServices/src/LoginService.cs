@@ -56,7 +56,7 @@ namespace Scalable.Services
             {
                 realm.Write(() =>
                 {
-                    setting = realm.Add(new RealmAccount { NetworkArea = (int)NetworkArea.Local, Address = "aircon-gateway.example", Username = string.Empty, Password = LoginService.Encrypt(string.Empty), LoginStatus = (int)LoginStatus.Disconnected });
+                    setting = realm.Add(new RealmAccount { NetworkArea = (int)NetworkArea.Intranet, Address = "aircon-gateway.example", Username = string.Empty, Password = LoginService.Encrypt(string.Empty), LoginStatus = (int)LoginStatus.LoggedOut });
                 });
             }
             return new UserAccountDto
@@ -72,7 +72,7 @@ namespace Scalable.Services
 
         public async Task<Result<AccessLevel, ConnectionStatus>> Login(NetworkArea networkArea, Destination destination, string username, string password)
         {
-            var auth_resppnse = await this.auth.GetTokenAsync(destination.BaseUri, username, password, destination.MachineId.ToString(), anonymous: false).ConfigureAwait(false);
+            var auth_resppnse = await this.auth.GetTokenAsync(destination.BaseUri, username, password, destination.MachineId.ToString(), isAnonymous: false).ConfigureAwait(false);
 
             var result = auth_resppnse;
 
@@ -90,8 +90,8 @@ namespace Scalable.Services
                     setting.MachineId = destination.MachineId.ToString();
                     setting.Username = username;
                     setting.Password = LoginService.Encrypt(password);
-                    // Always Connected here because this block only runs when the login passed.
-                    setting.LoginStatus = result.IsPass ? (int)LoginStatus.Connected : (int)LoginStatus.Disconnected;
+                    // Always Keep here because this block only runs when the login passed.
+                    setting.LoginStatus = result.IsPass ? (int)LoginStatus.Keep : (int)LoginStatus.LoggedOut;
                 });
             }
             
@@ -124,7 +124,7 @@ namespace Scalable.Services
         /// </summary>
         public async Task<Result<AccessLevel, ConnectionStatus>> AnonymousLogin(string baseUri, string username, string password, string machineId = null)
         {
-            var auth_response = await this.auth.GetTokenAsync(baseUri, username, password, anonymous: true).ConfigureAwait(false);
+            var auth_response = await this.auth.GetTokenAsync(baseUri, username, password, isAnonymous: true).ConfigureAwait(false);
 
             var result = auth_response;
 

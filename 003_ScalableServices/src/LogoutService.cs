@@ -33,7 +33,7 @@ namespace Scalable.Services
             var realm = Realm.GetInstance();
             realm.Write(() => {
                 var setting = realm.All<RealmAccount>().First();
-                setting.LoginStatus = (int)LoginStatus.Disconnected;
+                setting.LoginStatus = (int)LoginStatus.LoggedOut;
             });
 
             ClearCache();
@@ -54,7 +54,7 @@ namespace Scalable.Services
             {
                 // Throws if no account row exists.
                 var setting = realm.All<RealmAccount>().First();
-                setting.LoginStatus = (int)LoginStatus.Disconnected;
+                setting.LoginStatus = (int)LoginStatus.LoggedOut;
             });
         }
 

@@ -35,7 +35,7 @@ namespace Scalable.Services
                 Log.Trace($"onUpdate: {dto.Id}");
                 var indoor = await this.GetIndoor(dto.Id);
                 indoor.Match(
-                    _    => _.Update(dto, reset: false), 
+                    _    => _.Update(dto, force: false), 
                     ()   => { });
             });
 
@@ -67,7 +67,7 @@ namespace Scalable.Services
         {
             var response = await this.rest.GetAsync<AcUnitDto>($"AcUnits/{indoor.Id}").ConfigureAwait(false);
             response.Match(
-                status => indoor.Update(status, reset: true),
+                status => indoor.Update(status, force: true),
                 ()     => { });
         }
 
@@ -131,7 +131,7 @@ namespace Scalable.Services
                     {
                         if (this.indoors.TryGetValue(each.Id, out var indoor))
                         {
-                            indoor.Update(each, reset: false);
+                            indoor.Update(each, force: false);
                         }
                     }
                 },

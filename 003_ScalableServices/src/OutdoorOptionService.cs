@@ -19,7 +19,7 @@ namespace Scalable.Services
             var option = await this.client.GetAsync<OutOptionDto>("OutOptions");
             // A failed request falls back to Both; a missing ModeSetting in a successful reply
             // gives the enum's default value instead.
-            return option.Map(_ => _.ModeSetting.GetValueOrDefault()).GetOr(ModeSetting.Both);
+            return option.Map(_ => _.ModeSetting.GetValueOrDefault()).GetOr(ModeSetting.Normal);
         }
 
         public async Task SaveModeSetting(ModeSetting modeSetting)

@@ -8,7 +8,7 @@ namespace Scalable.Services
     /// reflection.
     /// </summary>
     [Preserve(AllMembers = true)]
-    public class RealmAccount : RealmObject
+    public partial class RealmAccount : RealmObject
     {
         [Preserve]
         public int NetworkArea { get; set; }

@@ -6,12 +6,12 @@ using Scalable.Models;
 
 namespace Scalable.Services
 {
-    public class RealmAccount : RealmObject
+    public partial class RealmAccount : RealmObject
     {
         public IList<RealmUserSetting> RealmUsers { get; }
     }
 
-    public class RealmUserSetting : RealmObject
+    public partial class RealmUserSetting : RealmObject
     {
         public string Domain { get; set; }
         public Guid AccountId { get; set; }

@@ -7,7 +7,7 @@ namespace Scalable.Services
     /// Per-device user preferences stored in Realm; members are kept from linker stripping.
     /// </summary>
     [Preserve(AllMembers = true)]
-    public class RealmUserSetting : RealmObject
+    public partial class RealmUserSetting : RealmObject
     {
         /// <summary>
         /// Stored as an int, like the enum-backed fields of RealmAccount.

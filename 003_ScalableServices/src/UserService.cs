@@ -39,7 +39,7 @@ namespace Scalable.Services
 		{
 			var userInfo = new UserInfo();
 			userInfo.Id = Guid.NewGuid();
-			userInfo.Level = AccessLevel.Operator;
+			userInfo.Level = AccessLevel.Users;
 			return Task.FromResult(Option.Some<IUserInfo>(userInfo));
 		}
 

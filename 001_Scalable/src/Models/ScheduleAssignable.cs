@@ -2,6 +2,7 @@ using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Reactive.Bindings.Extensions;
+using Scalable.Dtos;
 using Scalable.Services;
 
 namespace Scalable.Models
@@ -65,6 +66,16 @@ namespace Scalable.Models
                     RaisePropertyChanged(nameof(Name));
                 })
                 .AddTo(compositeDisposable);
+        }
+
+        /// <summary>
+        /// From the unit's assignment: assigned when it names this master, enabled when it is
+        /// assigned and its enable flag is set. Fields are set directly, so nothing is sent.
+        /// </summary>
+        public ScheduleAssignable(ScheduleAssignDto assign, IMasterSchedule master, IScheduleService scheduleService)
+            : this(assign.Id, assign.MasterScheduleId == master.Id, master, scheduleService)
+        {
+            this.isEnabled = this.isAssigned && assign.MasterScheduleEnable == true;
         }
 
         public int UnitId { get; }

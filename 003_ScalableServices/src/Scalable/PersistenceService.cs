@@ -28,7 +28,7 @@ namespace Scalable
                 {
                     setting = realm.Add(new RealmUserSetting
                     {
-                        TemperatureDisplay = (int)TemperatureDisplay.Global,
+                        TemperatureDisplay = (int)TemperatureDisplay.CelciusOne,
                         InternetAddress = this.DefaultAddress,
                         PrivacyConsent = false,
                         PrivacyConsentRevision = "",
