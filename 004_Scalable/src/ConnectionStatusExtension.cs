@@ -16,20 +16,20 @@ namespace Scalable
         }
 
         /// <summary>
-        /// ControllerError has no case here, so on the local network it falls through to the
+        /// ServerError has no case here, so on the local network it falls through to the
         /// login-error text.
         /// </summary>
         static string GetLocalMessage(ConnectionStatus status)
         {
             switch (status)
             {
-                case ConnectionStatus.ConnectionError:
+                case ConnectionStatus.NotConnect:
                     return AppResources.ControllerConnectionError;
 
-                case ConnectionStatus.AuthenticationError:
+                case ConnectionStatus.LoginFailure:
                     return AppResources.ControllerLoginError;
 
-                case ConnectionStatus.ControllerNotFound:
+                case ConnectionStatus.NotFound:
                     return AppResources.ControllerNotFoundMessage;
 
                 default:
@@ -44,16 +44,16 @@ namespace Scalable
         {
             switch (status)
             {
-                case ConnectionStatus.ConnectionError:
+                case ConnectionStatus.NotConnect:
                     return AppResources.CloudConnectionError;
 
-                case ConnectionStatus.AuthenticationError:
+                case ConnectionStatus.LoginFailure:
                     return AppResources.CloudLoginError;
 
-                case ConnectionStatus.ControllerNotFound:
+                case ConnectionStatus.NotFound:
                     return AppResources.ControllerNotFoundMessage;
 
-                case ConnectionStatus.ControllerError:
+                case ConnectionStatus.ServerError:
                     return AppResources.CloudControllerConnectionError;
 
                 default:

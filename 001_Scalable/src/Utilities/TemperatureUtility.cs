@@ -293,7 +293,7 @@ namespace Scalable.Utilities
         /// The code is used directly as the list index. For example, 106 gives -35.0 + 106 * 0.5 =
         /// 18.0.
         /// </summary>
-        public static decimal ToCelsius(int value)
+        public static decimal ToCelsius(this int value)
         {
             if (value < 0 || value > 255) { throw new ArgumentOutOfRangeException(nameof(value)); }
             return temperatures[value].Item1;
@@ -316,7 +316,7 @@ namespace Scalable.Utilities
             return temperatures.IndexOf(temp);
         }
 
-        public static decimal ToFahrenheit(int value)
+        public static decimal ToFahrenheit(this int value)
         {
             if (value < 0 || value > 255) { throw new ArgumentOutOfRangeException(nameof(value)); }
             return temperatures[value].Item2;
@@ -446,7 +446,7 @@ namespace Scalable.Utilities
         }
 
         // 与えられた decimal を、TemperatureDisplay に基づいてフォーマットする
-        public static string ToFormattedString(decimal temperature, TemperatureDisplay display)
+        public static string ToFormattedString(this decimal temperature, TemperatureDisplay display)
         {
             // Only the 0.5℃ display shows one decimal. Every other display rounds to a whole
             // number, so 18.5 shows as "19" under "f0".

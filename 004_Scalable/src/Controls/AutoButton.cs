@@ -42,7 +42,7 @@ namespace Scalable.Controls
 			set { SetValue (ValueProperty, value); }
 		}
 
-		public static readonly BindableProperty ModeProperty = BindableProperty.Create ("Mode", typeof(RunMode), typeof(AutoButton), RunMode.Manual, defaultBindingMode: BindingMode.OneWay, propertyChanged: (bindable, oldValue, newValue) => {
+		public static readonly BindableProperty ModeProperty = BindableProperty.Create ("Mode", typeof(RunMode), typeof(AutoButton), RunMode.NoUse, defaultBindingMode: BindingMode.OneWay, propertyChanged: (bindable, oldValue, newValue) => {
 			var self = (AutoButton)bindable;
 			self.UpdateColor();
 		});
@@ -64,22 +64,22 @@ namespace Scalable.Controls
 			if (object.Equals (Value, autoValue)) {
 				if (Mode.IsAuto()) {
 					BackgroundColor = GrayColor;
-					TextColor = Colors.White;
+					TextColor = Color.White;
 				} else {
-					BackgroundColor = Colors.White;
+					BackgroundColor = Color.White;
 					TextColor = GrayColor;
 				}
 
 				// The border takes the background color for the auto value and the text color
-				// otherwise. Manual with another value gives a white outline on a transparent
+				// otherwise. A non-auto mode with another value gives a white outline on a transparent
 				// fill.
 				BorderBindings.SetColor (ContentLayout, BackgroundColor);
 			} else {
 				if (Mode.IsAuto()) {
-					BackgroundColor = Colors.White;
+					BackgroundColor = Color.White;
 					TextColor = GrayColor;
 				} else {
-					BackgroundColor = Colors.Transparent;
+					BackgroundColor = Color.Transparent;
 					TextColor = Color.White;
 				}
 
@@ -90,7 +90,7 @@ namespace Scalable.Controls
 
 	public class AutoLouverButton : AutoButton
 	{
-		public AutoLouverButton () : base (Louver.Auto)
+		public AutoLouverButton () : base (Louver.Swing)
 		{
 		}
 	}

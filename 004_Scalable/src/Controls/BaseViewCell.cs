@@ -9,7 +9,7 @@ namespace Scalable.Controls
 		public BaseViewCell ()
 		{
 			// iOS-only platform setting that gives every derived cell a white default background.
-			Cell.SetDefaultBackgroundColor (On<Xamarin.Forms.PlatformConfiguration.iOS> (), Color.White);
+			Xamarin.Forms.PlatformConfiguration.iOSSpecific.Cell.SetDefaultBackgroundColor (On<Xamarin.Forms.PlatformConfiguration.iOS> (), Color.White);
 		}
 	}
 }

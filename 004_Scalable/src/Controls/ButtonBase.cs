@@ -35,7 +35,7 @@ namespace Scalable.Controls
             };
             ContentLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
             ContentLabel.VerticalOptions = LayoutOptions.Center;
-            ContentLabel.BackgroundColor = Colors.Transparent;
+            ContentLabel.BackgroundColor = Color.Transparent;
 
             ContentImage = new ContentImage
             {
@@ -47,7 +47,7 @@ namespace Scalable.Controls
             ContentLayout.Orientation = StackOrientation.Horizontal;
             ContentLayout.HorizontalOptions = LayoutOptions.FillAndExpand;
             ContentLayout.VerticalOptions = LayoutOptions.FillAndExpand;
-            ContentLayout.BackgroundColor = Colors.Transparent;
+            ContentLayout.BackgroundColor = Color.Transparent;
             ContentLayout.Spacing = 0;
             ContentLayout.Padding = 0;
             ContentLayout.Children.Add(ContentLabel);
@@ -62,8 +62,8 @@ namespace Scalable.Controls
             // the caller sets them.
             HasShadow = false;
             Padding = 0;
-            BackgroundColor = Colors.Transparent;
-            BorderColor = Colors.Transparent;
+            BackgroundColor = Color.Transparent;
+            BorderColor = Color.Transparent;
         }
 
         #region Text

@@ -80,7 +80,7 @@ namespace Scalable.Controls
 				nameof(Display),
 				typeof(TemperatureDisplay),
 				typeof(DualTemperatureListView),
-				TemperatureDisplay.Unknown,
+				TemperatureDisplay.CelciusOne,
 				BindingMode.OneWay,
 				propertyChanged: (bindable, oldValue, newValue) =>
 				{
@@ -100,7 +100,7 @@ namespace Scalable.Controls
 				nameof(Mode),
 				typeof(RunMode),
 				typeof(DualTemperatureListView),
-				RunMode.NotSet,
+				RunMode.NoUse,
 				BindingMode.OneWay,
 				propertyChanged: (bindable, oldValue, newValue) => OnModeChanged(bindable, (RunMode)oldValue, (RunMode)newValue));
 
@@ -292,7 +292,7 @@ namespace Scalable.Controls
 			if (Device.Idiom.Equals(TargetIdiom.Tablet))
 			{
 				// Tablets are treated as horizontal pages before the scale rate is read.
-				density.PageType = PageType.Horizontal;
+				density.PageType = PageType.Detail;
 			}
 
 			// The smaller of the two axis rates is used so the fixed 160-unit width fits both
@@ -331,17 +331,17 @@ namespace Scalable.Controls
 			Children.Add(heatList);
 			Children.Add(coolList);
 
-			// push: true also emits the current value at once, so the outer property picks up the
+			// isPushCurrentValueAtFirst: true also emits the current value at once, so the outer property picks up the
 			// list's initial selection straight away.
 			heatList
-				.ObserveProperty(x => x.SelectedValue, push: true)
+				.ObserveProperty(x => x.SelectedValue, isPushCurrentValueAtFirst: true)
 				.Subscribe(heat =>
 				{
 					SelectedHeatValue = heat;
 				});
 
 			coolList
-				.ObserveProperty(x => x.SelectedValue, push: true)
+				.ObserveProperty(x => x.SelectedValue, isPushCurrentValueAtFirst: true)
 				.Subscribe(cool =>
 				{
 					SelectedCoolValue = cool;

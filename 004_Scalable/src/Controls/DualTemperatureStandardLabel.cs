@@ -94,7 +94,7 @@ namespace Scalable.Controls
 		public static BindableProperty DisplayProperty =
 			BindableProperty.Create(
 				"Unit", typeof(TemperatureDisplay), typeof(DualTemperatureStandardLabel),
-				TemperatureDisplay.Unknown, BindingMode.OneWay,
+				TemperatureDisplay.CelciusOne, BindingMode.OneWay,
 				propertyChanged: (bindable, oldValue, newValue) =>
 				{
 					var label = (DualTemperatureStandardLabel)bindable;
@@ -124,8 +124,6 @@ namespace Scalable.Controls
 
 			var temperatureCool = ConvertToCoolTemperature(label);
 			var temperatureHeat = ConvertToHeatTemperature(label);
-			// Throws while Display is neither Celsius nor Fahrenheit, including the Unknown
-			// default, once both values are set.
 			var displayedTemperatureCool = temperatureCool.ToFormattedString(label.Display);
 			var displayedTemperatureHeat = temperatureHeat.ToFormattedString(label.Display);
 			if (string.IsNullOrEmpty(label.Format))

@@ -25,18 +25,18 @@ namespace Scalable.Controls
 		private static readonly IEnumerable<FanSpeed> standardTransition = new[]
 		{
 			FanSpeed.Auto,
-			FanSpeed.Speed3,
-			FanSpeed.Speed4,
-			FanSpeed.Speed5,
-			FanSpeed.Quiet,
+			FanSpeed.HH,
+			FanSpeed.H,
+			FanSpeed.L,
+			FanSpeed.L_Shift,
 		};
 		private static readonly IEnumerable<FanSpeed> shiftTransition = new[]{
 			FanSpeed.Auto,
-			FanSpeed.CoolingSpeed3,
-			FanSpeed.CoolingSpeed4,
-			FanSpeed.CoolingSpeed5,
-			FanSpeed.CoolingSpeedLow,
-			FanSpeed.CoolingSpeedHigh,
+			FanSpeed.HH,
+			FanSpeed.H,
+			FanSpeed.L,
+			FanSpeed.L_Shift,
+			FanSpeed.H_Shift,
 		};
 		private ImageButton button;
 
@@ -45,7 +45,7 @@ namespace Scalable.Controls
 				nameof(Speed),
 				typeof(FanSpeed),
 				typeof(FanSpeedSwitch),
-				FanSpeed.NotSet,
+				FanSpeed.NoUse,
 				BindingMode.TwoWay,
 				propertyChanged: (bindable, oldValue, newValue) => OnSpeedChanged(bindable, (FanSpeed)oldValue, (FanSpeed)newValue));
 
@@ -87,7 +87,7 @@ namespace Scalable.Controls
 				nameof(Mode),
 				typeof(RunMode),
 				typeof(FanSpeedSwitch),
-				RunMode.NotSet,
+				RunMode.NoUse,
 				BindingMode.TwoWay,
 				propertyChanged: (bindable, oldValue, newValue) => OnModeChanged(bindable, (RunMode)oldValue, (RunMode)newValue));
 
@@ -119,7 +119,7 @@ namespace Scalable.Controls
 
             if (Device.Idiom.Equals(TargetIdiom.Tablet))
             {
-                density.PageType = PageType.Horizontal;
+                density.PageType = PageType.Detail;
             }
 
             button = new ImageButton
@@ -160,22 +160,22 @@ namespace Scalable.Controls
 
 		/// <summary>
 		/// Image name = optional "Auto_" prefix + a speed-specific file. Shift chooses a separate
-		/// file set only for Auto, Speed3, Speed4 and Speed5.
+		/// file set only for Auto, HH, H and L.
 		/// </summary>
 		private static string GetImagePath(FanSpeed speed, bool shift, RunMode mode)
         {
-			// NotSet is treated like an auto mode, so the switch shows auto images before a mode
+			// NoUse is treated like an auto mode, so the switch shows auto images before a mode
 			// is bound.
-			var autoImg = mode.IsAuto() || mode == RunMode.NotSet ? "Auto_" : "";
+			var autoImg = mode.IsAuto() || mode == RunMode.NoUse ? "Auto_" : "";
 
 			switch (speed)
 			{
 				case FanSpeed.Auto: return autoImg + (shift ? "Af5A_ic.png" : "Af3A_ic.png");
-				case FanSpeed.Speed5: return autoImg + (shift ? "Af51_ic.png" : "Af31_ic.png");
-				case FanSpeed.Quiet: return $"{autoImg}Af52_ic.png";
-				case FanSpeed.Speed4: return autoImg + (shift ? "Af53_ic.png" : "Af32_ic.png");
-				case FanSpeed.HiTorque: return $"{autoImg}Af54_ic.png";
-				case FanSpeed.Speed3: return autoImg + (shift ? "Af55_ic.png" : "Af33_ic.png");
+				case FanSpeed.L: return autoImg + (shift ? "Af51_ic.png" : "Af31_ic.png");
+				case FanSpeed.L_Shift: return $"{autoImg}Af52_ic.png";
+				case FanSpeed.H: return autoImg + (shift ? "Af53_ic.png" : "Af32_ic.png");
+				case FanSpeed.H_Shift: return $"{autoImg}Af54_ic.png";
+				case FanSpeed.HH: return autoImg + (shift ? "Af55_ic.png" : "Af33_ic.png");
 				// Any other speed gives an empty name, which is still passed to
 				// ImageProvider.GetPath and the image cache.
 				default: return "";

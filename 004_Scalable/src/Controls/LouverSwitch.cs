@@ -41,7 +41,7 @@ namespace Scalable.Controls
                 propertyName: nameof(Mode),
                 returnType: typeof(RunMode),
                 declaringType: typeof(LouverSwitch),
-                defaultValue: RunMode.None,
+                defaultValue: RunMode.NoUse,
                 defaultBindingMode: BindingMode.TwoWay,
                 propertyChanged: (bindable, oldValue, newValue) => OnModeChanged(bindable, (RunMode)oldValue, (RunMode)newValue));
 
@@ -102,7 +102,7 @@ namespace Scalable.Controls
             // On tablets this sets PageType on the shared density object, which affects every
             // reader of that object, not only this view.
             if (Device.Idiom.Equals (TargetIdiom.Tablet)) {
-				density.PageType = PageType.Tablet_7; 
+				density.PageType = PageType.Detail; 
             }
 
             this.button = new ImageButton
@@ -156,9 +156,9 @@ namespace Scalable.Controls
         /// <returns></returns>
         private static string GetImagePath(Louver louver, RunMode mode)
         {
-            // Auto modes and None get an "Auto_" prefix, so the auto variant of the same icon is
-            // used, e.g. Swing in None gives "Auto_Fl5A_ic.png".
-            var autoPath = (mode.IsAuto() || mode == RunMode.None) ? "Auto_" : "";
+            // Auto modes and NoUse get an "Auto_" prefix, so the auto variant of the same icon is
+            // used, e.g. Swing in NoUse gives "Auto_Fl5A_ic.png".
+            var autoPath = (mode.IsAuto() || mode == RunMode.NoUse) ? "Auto_" : "";
 
             // Cool and Dry share one icon set; every other mode uses the second set.
             var hc = mode == RunMode.Cool || mode == RunMode.Dry;
@@ -175,24 +175,24 @@ namespace Scalable.Controls
                     imagePath = hc ? "FlStop_Soft_ic.png" : "FlStop_ic.png";
                     break;
 
-                case Louver.Up:
+                case Louver.F1:
                     imagePath = hc ? "Fl31_ic.png" : "Fl51_ic.png"; 
                     break;
 
-                case Louver.MidUp:
+                case Louver.F2:
                     imagePath = hc ? "Fl32_ic.png" : "Fl52_ic.png"; 
                     break;
 
-                case Louver.Mid:
+                case Louver.F3:
                     imagePath = hc ? "Fl33_ic.png" : "Fl53_ic.png"; 
                     break;
 
-                case Louver.Down:
-                    // In Cool or Dry, Down shows the same soft-airflow stop icon as Stop.
+                case Louver.F4:
+                    // In Cool or Dry, F4 shows the same soft-airflow stop icon as Stop.
                     imagePath = hc ? "FlStop_Soft_ic.png" : "Fl54_ic.png";
                     break;
 
-                case Louver.MidDown:
+                case Louver.F5:
                     imagePath = hc ? "FlStop_Soft_ic.png" : "Fl55_ic.png"; 
                     break;
 			

@@ -57,15 +57,15 @@ namespace Scalable.Controls
         {
             var view = (ModeGroup)bindable;
 
-            // Heat_and_Cool is shown through the Auto_Cool symbol, because only Auto_Cool has a
+            // Auto is shown through the Auto_Cool symbol, because only Auto_Cool has a
             // symbol in the row.
-            var newMode = newValue == RunMode.Heat_and_Cool ? RunMode.Auto_Cool : newValue;
+            var newMode = newValue == RunMode.Auto ? RunMode.Auto_Cool : newValue;
             // モードシンボルのチェックを外してチェックを付ける。
             foreach (var item in view.items)
             {
-                // For None every symbol goes to the unused image; flipping IsAuto here only raises
+                // For NoUse every symbol goes to the unused image; flipping IsAuto here only raises
                 // the change callback, which skips the redraw while IsNone is true.
-                if (newMode == RunMode.None)
+                if (newMode == RunMode.NoUse)
                 {
                     item.IsNone = true;
                     item.IsAuto = !item.IsAuto;
@@ -86,7 +86,7 @@ namespace Scalable.Controls
                 }
             }
 
-            // Writes the value back as normalized, e.g. Heat_and_Cool becomes Auto_Cool. Setting
+            // Writes the value back as normalized, e.g. Auto becomes Auto_Cool. Setting
             // an equal value raises no change, so this does not recurse forever; a null value
             // becomes the enum default.
             view.SelectedMode = newMode.GetValueOrDefault();
@@ -102,7 +102,7 @@ namespace Scalable.Controls
 			items = new ObservableCollection<ModeSymbol>();
 
 			// とりあえず固定。
-			var modes = new RunMode[] { RunMode.Auto_Cool, RunMode.Heat, RunMode.Cool, RunMode.Fan_Only, RunMode.Dry };
+			var modes = new RunMode[] { RunMode.Auto_Cool, RunMode.Heat, RunMode.Cool, RunMode.Fan, RunMode.Dry };
 			// Row 0 holds the mode symbols; row 1 holds the caption spanning every column.
 			this.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
 			this.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
@@ -163,18 +163,18 @@ namespace Scalable.Controls
                 case RunMode.Cool:
 					return Scalable.Resx.AppResources.PatternCool;
 
-                case RunMode.Fan_Only:
+                case RunMode.Fan:
 					return Scalable.Resx.AppResources.PatternFan;
 
                 case RunMode.Dry:
 					return Scalable.Resx.AppResources.PatternDry;
 
-                case RunMode.Heat_and_Cool:
+                case RunMode.Auto:
                 case RunMode.Auto_Cool:
 					return Scalable.Resx.AppResources.PatternAuto;
 
 				default:
-                    // Modes with no symbol, including None, give an empty caption.
+                    // Modes with no symbol, including NoUse, give an empty caption.
                     return String.Empty;
 			}
         }

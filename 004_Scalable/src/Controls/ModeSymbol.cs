@@ -32,7 +32,7 @@ namespace Scalable.Controls
 				propertyName: nameof(Mode),
 				returnType: typeof(RunMode),
 				declaringType: typeof(ModeSymbol),
-				defaultValue: RunMode.None,
+				defaultValue: RunMode.NoUse,
 				defaultBindingMode: BindingMode.OneWay,
 				propertyChanged: (bindable, oldValue, newValue) => OnModeChanged(bindable, (RunMode)oldValue, (RunMode)newValue));
 
@@ -183,7 +183,7 @@ namespace Scalable.Controls
         private static void OnNoneChanged(BindableObject bindable, bool oldValue, bool newValue)
         {
             var symbol = (ModeSymbol)bindable;
-            // Only entering None sets the images; leaving None depends on the later IsAuto or Mode
+            // Only entering NoUse sets the images; leaving NoUse depends on the later IsAuto or Mode
             // change to restore them.
             if (symbol.IsNone)
             {
@@ -243,7 +243,7 @@ namespace Scalable.Controls
 
             if (Device.Idiom.Equals(TargetIdiom.Tablet))
             {
-                density.PageType = PageType.Tablet_7;
+                density.PageType = PageType.Detail;
             }
             // The smaller of the two density rates keeps the 60-unit icon square inside the screen
             // on both axes.
@@ -284,13 +284,13 @@ namespace Scalable.Controls
         /// <param name="isAuto">Autoかどうか</param>
         private static string GetImagePath(RunMode mode, bool isChecked, bool isAuto)
 		{
-			// None has no image; callers turn the empty path into a null image.
-			if (mode == RunMode.None)
+			// NoUse has no image; callers turn the empty path into a null image.
+			if (mode == RunMode.NoUse)
 			{
 				return "";
 			}
             // モードによって２種類の画像を使用する。
-            var imageMode = mode == RunMode.Heat_and_Cool ? RunMode.Auto_Cool : mode;
+            var imageMode = mode == RunMode.Auto ? RunMode.Auto_Cool : mode;
 
             var pathFormat = "";
             // The auto set swaps the files: checked auto uses "Dark" and unchecked auto uses the
@@ -343,8 +343,8 @@ namespace Scalable.Controls
         /// <param name="mode">運転モード。</param>
         private static void SetNoUseImage(ModeSymbol symbol, RunMode mode)
         {
-            //  Heat_and_Cool でも、暖冷自動画像の背景のみを使用する。
-            var imageMode = mode == RunMode.Heat_and_Cool ? RunMode.Auto_Cool : mode;
+            //  Auto でも、暖冷自動画像の背景のみを使用する。
+            var imageMode = mode == RunMode.Auto ? RunMode.Auto_Cool : mode;
 
             var pathFormat = "Detail_{0}_ic.png";
             var path = String.Format(pathFormat, imageMode.ToString());
@@ -368,7 +368,7 @@ namespace Scalable.Controls
             }
             else
             {
-                return Colors.White;
+                return Color.White;
             }
         }
 	}

@@ -73,12 +73,12 @@ namespace Scalable.Controls
                             hour = end;
                             // This raises PatternElementDetected without a null check; only
                             // PatternElementNotDetected was checked above.
-                            PatternElementDetected(this, new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.All));
+                            PatternElementDetected(this, new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.Keep));
                             return;
                         }
                     }
                 }
-                PatternElementNotDetected(this, new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.All));
+                PatternElementNotDetected(this, new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.Keep));
             }
         }
 
@@ -89,7 +89,7 @@ namespace Scalable.Controls
                 // reported element has begin and end both set to the end hour.
                 int day = (int)bar.XValues[valueIndex];
                 double hour = bar.YValues[valueIndex];
-                var item = new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.All);
+                var item = new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.Keep);
                 PatternElementDetected(this, item);
             }
         }
@@ -212,11 +212,11 @@ namespace Scalable.Controls
         private static Color GetColor(PatternRunMode mode)
         {
             switch (mode) {
-                case PatternRunMode.None:
+                case PatternRunMode.NoUse:
                     return Color.FromRgba(255, 255, 255, 255);
-                case PatternRunMode.StandBy:
+                case PatternRunMode.Keep:
                     return Color.FromRgb(202, 96, 76);
-                case PatternRunMode.Air:
+                case PatternRunMode.Fan:
                     return Color.FromRgb(71, 135, 180);
                 case PatternRunMode.Heat:
                     return Color.FromRgb(82, 151, 69);

@@ -60,8 +60,8 @@ namespace Scalable.Controls
         /// </summary>
         public void SetItemsSource(object oldValue, object newValue)
         {
-            (oldValue as INotifyCollectionChanged).Do((x) => x.CollectionChanged -= OnItemsCollectionChanged);
-            (newValue as INotifyCollectionChanged).Do((x) => x.CollectionChanged += OnItemsCollectionChanged);
+            if (oldValue is INotifyCollectionChanged oldItems) oldItems.CollectionChanged -= OnItemsCollectionChanged;
+            if (newValue is INotifyCollectionChanged newItems) newItems.CollectionChanged += OnItemsCollectionChanged;
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Scalable.Controls
                 return;
             }
             if (isDisposing) {
-                (this.ItemsSource as INotifyCollectionChanged).Do((x) => x.CollectionChanged -= OnItemsCollectionChanged);
+                if (this.ItemsSource is INotifyCollectionChanged items) items.CollectionChanged -= OnItemsCollectionChanged;
                 // The flag is set only on explicit disposal, so a finalizer call can still run
                 // this later.
                 this.disposed = true;

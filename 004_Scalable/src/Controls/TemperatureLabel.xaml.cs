@@ -130,7 +130,7 @@ namespace Scalable.Controls {
       nameof(Display),
       typeof(TemperatureDisplay),
       typeof(TemperatureLabel),
-      TemperatureDisplay.Celcius,
+      TemperatureDisplay.CelciusOne,
       propertyChanged: (bindable, oldValue, newValue) => {
         var label = bindable as TemperatureLabel;
         // The decimal part is shown only for displays that step by half a degree; its text is

@@ -41,7 +41,7 @@ namespace Scalable.Controls
 
         /// <summary>
         /// The soft icon is shown only when Soft is set and the mode is Auto with IsAutoCool,
-        /// DryComfort or Soft.
+        /// Dry or Cool.
         /// </summary>
         private static void OnModeChanged(BindableObject bindable, RunMode oldValue, RunMode newValue)
         {
@@ -50,7 +50,7 @@ namespace Scalable.Controls
             SetTextColor(self.lowerLabel, newValue);
             SetTextColor(self.selectedLabel, newValue);
             self.selectedLabel.SoftIconSource = newValue.IsAuto() ? "Auto_SoftCool_option_ic.png" : "SoftCool_option_ic.png";
-            self.selectedLabel.IsSoft = self.Soft && (newValue == RunMode.Auto && self.IsAutoCool || newValue == RunMode.DryComfort || newValue == RunMode.Soft);
+            self.selectedLabel.IsSoft = self.Soft && (newValue == RunMode.Auto && self.IsAutoCool || newValue == RunMode.Dry || newValue == RunMode.Cool);
             // Recomputed here because the mode can change while the labels keep stale values.
             self.UpdateTemperatureLabel();
         }
@@ -72,7 +72,7 @@ namespace Scalable.Controls
             var self = (TemperatureListView)bindable;
             self.upperLabel.IsSoft = false;
             self.selectedLabel.SoftIconSource = self.Mode.IsAuto() ? "Auto_SoftCool_option_ic.png" : "SoftCool_option_ic.png";
-            self.selectedLabel.IsSoft = newValue && (self.Mode == RunMode.Auto && self.IsAutoCool || self.Mode == RunMode.DryComfort || self.Mode == RunMode.Soft);
+            self.selectedLabel.IsSoft = newValue && (self.Mode == RunMode.Auto && self.IsAutoCool || self.Mode == RunMode.Dry || self.Mode == RunMode.Cool);
             self.lowerLabel.IsSoft = false;
         }
 
@@ -235,22 +235,22 @@ namespace Scalable.Controls
         private void InitializeLayout()
         {
             var root = this;
-            root.baseLayout = new StackLayout() { Orientation = StackOrientation.Vertical, BackgroundColor = Colors.Transparent };
+            root.baseLayout = new StackLayout() { Orientation = StackOrientation.Vertical, BackgroundColor = Color.Transparent };
             this.upperLabel = new TemperatureLabel()
             {
-                TextColor = Colors.White,
+                TextColor = Color.White,
                 HorizontalOptions = LayoutOptions.Center,
                 RotationX = this.UpperLowerRotation
             };
             this.lowerLabel = new TemperatureLabel()
             {
-                TextColor = Colors.White,
+                TextColor = Color.White,
                 HorizontalOptions = LayoutOptions.Center,
                 RotationX = -this.UpperLowerRotation
             };
             this.selectedLabel = new TemperatureLabel()
             {
-                TextColor = Colors.White,
+                TextColor = Color.White,
                 HorizontalOptions = LayoutOptions.Center,
             };
             var sep1 = new Image
@@ -272,7 +272,7 @@ namespace Scalable.Controls
             if (Device.Idiom.Equals(TargetIdiom.Tablet))
             {
                 // Tablets are treated as wall pages before the density rate is read.
-                densityResult.PageType = PageType.Wall;
+                densityResult.PageType = PageType.Detail;
             }
 
             // Scales the spacing, for example a spacing of 6 with a rate of 1.5 gives 9.
@@ -438,7 +438,7 @@ namespace Scalable.Controls
         private static void SetTextColor(TemperatureLabel label, RunMode mode)
         {
             // Auto mode greys all three labels; other modes use white.
-            var color = mode.IsAuto() ? Color.FromRgb(134, 135, 139) : Colors.White;
+            var color = mode.IsAuto() ? Color.FromRgb(134, 135, 139) : Color.White;
             label.TextColor = color;
         }
 

@@ -86,7 +86,7 @@ namespace Scalable.Controls
                 // visible.
                 if (String.IsNullOrWhiteSpace(label.NullText))
                 {
-                    label.Text = label.Display.Equals(TemperatureDisplay.Fahrenheit) ? "88.8" : "88";
+                    label.Text = label.Display.Equals(TemperatureDisplay.FahrenheitOne) ? "88.8" : "88";
                     label.Opacity = 0;
                 }
                 else

@@ -1,4 +1,4 @@
-using Scalable.MyHomePro.ViewModels;
+using Scalable.ViewModels;
 using Xamarin.Forms;
 
 namespace Scalable.Controls

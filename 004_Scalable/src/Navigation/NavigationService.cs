@@ -1,9 +1,6 @@
 using Scalable.Navigation;
 using Prism;
-using Prism.Behaviors;
-using Prism.Common;
 using Prism.Events;
-using Prism.Logging;
 using Prism.Navigation;
 using System.Threading.Tasks;
 using System.Reactive.Subjects;

@@ -330,6 +330,12 @@ namespace Scalable.Resx {
             }
         }
         
+        internal static string ControllerUpdateError {
+            get {
+                return ResourceManager.GetString("ControllerUpdateError", resourceCulture);
+            }
+        }
+        
         internal static string CreateInputAlert {
             get {
                 return ResourceManager.GetString("CreateInputAlert", resourceCulture);
@@ -987,6 +993,12 @@ namespace Scalable.Resx {
         internal static string RestartAfterOneMinuteMessage {
             get {
                 return ResourceManager.GetString("RestartAfterOneMinuteMessage", resourceCulture);
+            }
+        }
+        
+        internal static string RestartErrorMessage {
+            get {
+                return ResourceManager.GetString("RestartErrorMessage", resourceCulture);
             }
         }
         

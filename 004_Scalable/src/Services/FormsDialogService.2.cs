@@ -1,5 +1,4 @@
 using Scalable.Services;
-using Prism.Common;
 using Prism.Ioc;
 using Prism.Navigation;
 using Prism.Services;

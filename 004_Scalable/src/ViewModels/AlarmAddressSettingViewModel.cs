@@ -75,7 +75,7 @@ namespace Scalable.ViewModels
             var regex = new Regex(pattern);
             // The button only checks for non-blank input; the format is checked on press so the
             // user gets an explanatory dialog instead of a disabled button.
-            this.PerformSave = new AsyncReactiveCommand(executable: executable1);
+            this.PerformSave = new AsyncReactiveCommand(canExecuteSource: executable1);
 
             // 決定ボタン押下
             this.PerformSave.Subscribe(async (obj) =>

@@ -3,7 +3,6 @@ using Prism.Services;
 using Reactive.Bindings;
 using System;
 using System.IO;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Prism.Navigation;
 
@@ -30,8 +29,8 @@ namespace Scalable.ViewModels
                 if (e.Url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
                 {
                     var uri = new Uri(e.Url);
-                    // Not awaited so the navigating handler can set Cancel synchronously.
-                    Launcher.OpenAsync(uri);
+                    // Handed to the launcher without waiting, so the navigating handler sets Cancel at once.
+                    Device.OpenUri(uri);
                     e.Cancel = true;
                 }
             });

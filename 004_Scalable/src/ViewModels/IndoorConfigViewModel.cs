@@ -1,7 +1,6 @@
 using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Scalable.Enumeration;
 using Scalable.Models;
 using System.Reactive.Linq;
 
@@ -24,7 +23,7 @@ namespace Scalable.ViewModels
 			baseData = indoor;
 			EcoTemperatureShift = baseData.Config.ObserveProperty(x => x.EcoTemperatureShift).ToReadOnlyReactiveProperty()
 				.AddTo(CompositeDisposable);
-			Save = baseData.Config.ObserveProperty(x => x.Save).ToReadOnlyReactiveProperty<Enumeration.Save>().AddTo(CompositeDisposable);
+			Save = baseData.Config.ObserveProperty(x => x.Save).ToReadOnlyReactiveProperty<Scalable.Save>().AddTo(CompositeDisposable);
 			VentilationMode = baseData.Config.ObserveProperty(x => x.VentilationMode).ToReadOnlyReactiveProperty().AddTo(CompositeDisposable);
 			Ventilation = baseData.Config.ObserveProperty(x => x.Ventilation).ToReadOnlyReactiveProperty().AddTo(CompositeDisposable);
 			// Recomputed whenever either the mode or the run flag changes; CombineLatest emits
@@ -37,11 +36,11 @@ namespace Scalable.ViewModels
 				{
 					switch (mode)
 					{
-						case Enumeration.VentilationMode.Bypass:
+						case Scalable.VentilationMode.Bypass:
 							return VentilationModeBypass;
-						case Enumeration.VentilationMode.HeatExchange:
+						case Scalable.VentilationMode.HeatExchange:
 							return VentilationModeHeatExchange;
-						case Enumeration.VentilationMode.Auto:
+						case Scalable.VentilationMode.Auto:
 							return VentilationModeAuto;
 						default:
 							break;

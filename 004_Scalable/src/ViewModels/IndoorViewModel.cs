@@ -229,10 +229,10 @@ namespace Scalable.ViewModels
             IsBusy = new ReactiveProperty<bool>();
 
             // Power can be changed by an admin, or when on/off is not inhibited. Even then it is
-            // never allowed for AirAlliance units or for multi-tenant units. UnitType is read once
+            // never allowed for General units or for multi-tenant units. UnitType is read once
             // here, so a later change to it is not reflected.
             DriveChangeable = InhibitOnOff
-				.Select(o => (isAdmin || !o) && UnitType != UnitType.AirAlliance)
+				.Select(o => (isAdmin || !o) && UnitType != UnitType.General)
 				.CombineLatest(
 					MultiTenant,
 					(i, m) => i && !m)

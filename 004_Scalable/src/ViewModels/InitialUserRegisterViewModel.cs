@@ -35,7 +35,7 @@ namespace Scalable.ViewModels
         public ReactiveProperty<string> Password { get; set; }
 
         public ReactiveProperty<AccessLevel> Level { get; set; } = new
-            ReactiveProperty<AccessLevel>(AccessLevel.User);
+            ReactiveProperty<AccessLevel>(AccessLevel.Users);
 
         private bool showPassword;
         public bool ShowPassword
@@ -147,7 +147,7 @@ namespace Scalable.ViewModels
             IObservable<bool> userNotNull = this.Username.Select(p => !string.IsNullOrWhiteSpace(p));
             IObservable<bool> passwordNotNull = this.Password.Select(p => !string.IsNullOrWhiteSpace(p));
             // Not part of the save condition; the level does not gate saving.
-            IObservable<bool> LevelisUser = this.Level.Select(p => p.Equals(AccessLevel.User));
+            IObservable<bool> LevelisUser = this.Level.Select(p => p.Equals(AccessLevel.Users));
 
             // Observe validate result and set command
             this.PerformSave = userNotNull.CombineLatest(passwordNotNull, (n, p) => n && p)
@@ -178,7 +178,7 @@ namespace Scalable.ViewModels
                 {
                     // A failed creation is reported with the controller or the cloud login
                     // message, chosen by the account's network area.
-                    var message = account.NetworkArea == NetworkArea.Controller ? AppResources.ControllerLoginError : AppResources.CloudLoginError;
+                    var message = account.NetworkArea == NetworkArea.Intranet ? AppResources.ControllerLoginError : AppResources.CloudLoginError;
 
                     await formsDialogService.DisplayAlertAsync("", message, AppResources.OK);
                 }

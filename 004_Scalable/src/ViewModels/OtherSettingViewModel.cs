@@ -4,8 +4,6 @@ using Reactive.Bindings.Extensions;
 using Scalable.Services;
 using Scalable.Models;
 using Xamarin.Essentials;
-using Scalable.Validations.Extensions;
-using LanguageExt;
 using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -91,7 +89,7 @@ namespace Scalable.ViewModels
 
             HasMode = touch.ObserveProperty(x => x.SelectedIndoor, true)
                            .Choose(x => x)
-                           .Select(x => x.Status.Mode != Models.OperationModeKind.Unknown)
+                           .Select(x => x.Status.Mode != RunMode.NoUse)
                            .ToReadOnlyReactiveProperty()
                            .AddTo(CompositeDisposable);
 
@@ -115,7 +113,7 @@ namespace Scalable.ViewModels
 
             HasSaveMode = touch.ObserveProperty(x => x.SelectedIndoor,true)
                                .Choose(x => x)
-                               .Select(x => x.Config.AddFunc.HasFlag(AddFunc.SaveSetting))
+                               .Select(x => x.Config.AddFunc.HasFlag(AddFunc.Save))
                                .ToReadOnlyReactiveProperty()
                                .AddTo(CompositeDisposable);
 
@@ -132,7 +130,7 @@ namespace Scalable.ViewModels
 
             HasVentilationMode = touch.ObserveProperty(x => x.SelectedIndoor, true)
                                       .Choose(x => x)
-                                      .Select(x => x.Config.AddFunc.HasFlag(AddFunc.Ventilation))
+                                      .Select(x => x.Config.AddFunc.HasFlag(AddFunc.Vent))
                                       .ToReadOnlyReactiveProperty()
                                       .AddTo(CompositeDisposable);
 
@@ -151,7 +149,7 @@ namespace Scalable.ViewModels
 
             HasSoftCool = touch.ObserveProperty(x => x.SelectedIndoor, true)
                                .Choose(x => x)
-                               .Select(x => x.Config.AddFunc.HasFlag(AddFunc.SoftCooling))
+                               .Select(x => x.Config.AddFunc.HasFlag(AddFunc.Soft))
                                .ToReadOnlyReactiveProperty()
                                .AddTo(CompositeDisposable);
 

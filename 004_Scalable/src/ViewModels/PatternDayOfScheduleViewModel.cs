@@ -1,11 +1,9 @@
-using LanguageExt;
 using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Scalable.Extensions;
 using Scalable.Services;
 using Scalable.Models;
-using Scalable.Validations.Extensions;
 using Xamarin.Essentials;
 
 using System.Linq;
@@ -29,13 +27,13 @@ namespace Scalable.ViewModels
             // 編集に使用するSelectDayをIDで登録しておく。
            Items = new ReactiveCollection<CheckItemViewModel<DayOfSchedule>>
             {
-                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Sunday, IO.Swagger.LocalizedResources.Localize.DAY_OF_WEEK_SUN),
-                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Monday,IO.Swagger.LocalizedResources.Localize.DAY_OF_WEEK_MON),
-                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Tuesday,IO.Swagger.LocalizedResources.Localize.DAY_OF_WEEK_TUE),
-                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Wednesday,IO.Swagger.LocalizedResources.Localize.DAY_OF_WEEK_WED),
-                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Thursday,IO.Swagger.LocalizedResources.Localize.DAY_OF_WEEK_THU),
-                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Friday,IO.Swagger.LocalizedResources.Localize.DAY_OF_WEEK_FRI),
-                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Saturday,IO.Swagger.LocalizedResources.Localize.DAY_OF_WEEK_SAT)
+                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Sunday, DayOfSchedule.Sunday.ToString(Resx.AppResources.ShortDayOfWeekFromat, null)),
+                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Monday, DayOfSchedule.Monday.ToString(Resx.AppResources.ShortDayOfWeekFromat, null)),
+                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Tuesday, DayOfSchedule.Tuesday.ToString(Resx.AppResources.ShortDayOfWeekFromat, null)),
+                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Wednesday, DayOfSchedule.Wednesday.ToString(Resx.AppResources.ShortDayOfWeekFromat, null)),
+                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Thursday, DayOfSchedule.Thursday.ToString(Resx.AppResources.ShortDayOfWeekFromat, null)),
+                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Friday, DayOfSchedule.Friday.ToString(Resx.AppResources.ShortDayOfWeekFromat, null)),
+                new CheckItemViewModel<DayOfSchedule>(DayOfSchedule.Saturday, DayOfSchedule.Saturday.ToString(Resx.AppResources.ShortDayOfWeekFromat, null))
             };
 
             // First throws if the pattern's day matches no entry in Items. Items must cover every

@@ -1,10 +1,8 @@
-using LanguageExt;
 using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Scalable.Services;
 using Scalable.Models;
-using Scalable.Validations.Extensions;
 using Xamarin.Essentials;
 
 using System;
@@ -39,11 +37,11 @@ namespace Scalable.ViewModels
             PerformSave.Subscribe(async _ =>
             {
                 // Builds the flags from the three switches. For example, RunStop and Temperature
-                // on gives RunStop | Temperature.
-                Inhibit inhibit = (Inhibit.Off
-                                  | (RunStop.Value ? Inhibit.RunStop : Inhibit.Off)
-                                  | (Mode.Value ? Inhibit.Mode : Inhibit.Off)
-                                  | (Temperature.Value ? Inhibit.Temperature : Inhibit.Off));
+                // on gives Inhi_R | Inhi_T.
+                Inhibit inhibit = (Inhibit.Enable
+                                  | (RunStop.Value ? Inhibit.Inhi_R : Inhibit.Enable)
+                                  | (Mode.Value ? Inhibit.Inhi_M : Inhibit.Enable)
+                                  | (Temperature.Value ? Inhibit.Inhi_T : Inhibit.Enable));
 
                 // The result goes back under the key nameof(Inhibit). The page that opens this one
                 // must read that same key.
@@ -58,9 +56,9 @@ namespace Scalable.ViewModels
             // without them throws.
             if (!parameters.TryGetValue<Inhibit>(nameof(Inhibit), out var inhibit)) throw new InvalidOperationException("手元禁止設定が必要です。");
 
-            RunStop.Value = inhibit.HasFlag(Inhibit.RunStop);
-            Mode.Value = inhibit.HasFlag(Inhibit.Mode);
-            Temperature.Value = inhibit.HasFlag(Inhibit.Temperature);
+            RunStop.Value = inhibit.HasFlag(Inhibit.Inhi_R);
+            Mode.Value = inhibit.HasFlag(Inhibit.Inhi_M);
+            Temperature.Value = inhibit.HasFlag(Inhibit.Inhi_T);
         }
     }
 }

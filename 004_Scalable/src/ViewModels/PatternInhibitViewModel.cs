@@ -20,15 +20,15 @@ namespace Scalable.ViewModels
         public PatternInhibitViewModel(INavigationService navigationService, IFormsDialogService formsDialogService, UserTouch touch)
         {
             // Holds the restriction value only when the selected pattern already uses
-            // UntilLockerUsedTimes; for any other rule it starts as none, so saving that rule
+            // Prohibited; for any other rule it starts as none, so saving that rule
             // requires a value picked on the value page first.
-            prohibitedValue = touch.SelectedPattern.Filter(p => p.Inhibit == PatternInhibit.UntilLockerUsedTimes).Bind(p => p.InhibitValue);
+            prohibitedValue = touch.SelectedPattern.Filter(p => p.Inhibit == PatternInhibit.Prohibited).Bind(p => p.InhibitValue);
 
             this.Items = new ReactiveCollection<CheckItemViewModel<PatternInhibit>>
             {
-                new CheckItemViewModel<PatternInhibit>(PatternInhibit.Donot, "", false),
-                new CheckItemViewModel<PatternInhibit>(PatternInhibit.OnlyLockerOpen, "", false),
-                new CheckItemViewModel<PatternInhibit>(PatternInhibit.UntilLockerUsedTimes, "", true),
+                new CheckItemViewModel<PatternInhibit>(PatternInhibit.Keep, "", false),
+                new CheckItemViewModel<PatternInhibit>(PatternInhibit.Enable, "", false),
+                new CheckItemViewModel<PatternInhibit>(PatternInhibit.Prohibited, "", true),
             };
             var item = Items.Last();
 
@@ -43,16 +43,16 @@ namespace Scalable.ViewModels
             // here.
             this.SelectedItem.Value.IsChecked = true;
 
-            // The command can execute only while the last item, UntilLockerUsedTimes, is checked.
+            // The command can execute only while the last item, Prohibited, is checked.
             this.PerformProhibited = item
                 .ObserveProperty(x => x.IsChecked)
                 .ToAsyncReactiveCommand();
             this.PerformProhibited.Subscribe(async _ =>
             {
                 var navigationParameter = new NavigationParameters();
-                // Passes the current value to the value page, or OpenLocker when none is held yet;
+                // Passes the current value to the value page, or Enable when none is held yet;
                 // the chosen value comes back through OnNavigatingTo.
-                navigationParameter.Add("Inhibit", prohibitedValue.GetOr(Inhibit.OpenLocker));
+                navigationParameter.Add("Inhibit", prohibitedValue.GetOr(Inhibit.Enable));
                 await navigationService.NavigateAsync("PatternInhibitValuePage", navigationParameter);
             });
 
@@ -65,13 +65,13 @@ namespace Scalable.ViewModels
                 {
                     switch (this.SelectedItem.Value.Value)
                     {
-                        case PatternInhibit.Donot:
+                        case PatternInhibit.Keep:
                             p.InhibitValue = Option.None;
                             break;
-                        case PatternInhibit.OnlyLockerOpen:
-                            p.InhibitValue = Option.Some(Inhibit.OpenLocker);
+                        case PatternInhibit.Enable:
+                            p.InhibitValue = Option.Some(Inhibit.Enable);
                             break;
-                        case PatternInhibit.UntilLockerUsedTimes:
+                        case PatternInhibit.Prohibited:
                             // Saving this rule without a chosen value shows an alert and stays on
                             // the page; the alert is not awaited.
                             if (prohibitedValue.IsNone)

@@ -1,6 +1,5 @@
 using System;
 using Scalable.Models;
-using Prism.Navigation.Xaml;
 using Prism.Navigation;
 using Reactive.Bindings;
 

@@ -17,16 +17,17 @@ namespace Scalable.ViewModels
         {
             this.Items = new ReactiveCollection<CheckItemViewModel<PatternRunMode>>
             {
-                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Manual, "", false),
-                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Unlock, "", false),
-                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Open, "", false),
-                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Close, "", false),
-                new CheckItemViewModel<PatternRunMode>(PatternRunMode.OpenAndClose, "", false),
-                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Lock, "", false),
+                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Keep, "", false),
+                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Auto, "", false),
+                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Heat, "", false),
+                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Cool, "", false),
+                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Fan, "", false),
+                new CheckItemViewModel<PatternRunMode>(PatternRunMode.Dry, "", false),
+                new CheckItemViewModel<PatternRunMode>(PatternRunMode.NoUse, "", false),
 
             };
             // Maps the selected pattern's Mode to its item; First throws if that mode is not among
-            // the six listed.
+            // the seven listed.
             this.SelectedItem = touch
                 .ObserveProperty(x => x.SelectedPattern)
                 .Choose(s => s)

@@ -15,9 +15,9 @@ namespace Scalable.ViewModels {
 	public class PatternOnOffViewModel : ViewModelBase {
 		public PatternOnOffViewModel(INavigationService navigationService, UserTouch touch) {
 			Items = new ReactiveCollection<CheckItemViewModel<PatternRunStop>> {
-				new CheckItemViewModel<PatternRunStop>(PatternRunStop.Stop, ""),
-				new CheckItemViewModel<PatternRunStop>(PatternRunStop.Run, ""),
-				new CheckItemViewModel<PatternRunStop>(PatternRunStop.Control,"")
+				new CheckItemViewModel<PatternRunStop>(PatternRunStop.Off, ""),
+				new CheckItemViewModel<PatternRunStop>(PatternRunStop.On, ""),
+				new CheckItemViewModel<PatternRunStop>(PatternRunStop.Keep,"")
 			};
 
 			SelectedItem = touch.ObserveProperty(x => x.SelectedPattern, true)

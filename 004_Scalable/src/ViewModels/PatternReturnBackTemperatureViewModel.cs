@@ -15,8 +15,8 @@ namespace Scalable.ViewModels {
 	/// CoolTemperature or HeatTemperature, so the setting page knows which value to update.
 	/// </summary>
 	public class PatternReturnBackTemperatureViewModel : ViewModelBase, INavigatingAware {
-		const string Cool = nameof(CoolTemperature);
-		const string Heat = nameof(HeatTemperature);
+		const string Cool = nameof(PatternReturnBackSettingViewModel.CoolTemperature);
+		const string Heat = nameof(PatternReturnBackSettingViewModel.HeatTemperature);
 
 		readonly UserSetting setting;
 

@@ -15,8 +15,8 @@ namespace Scalable.ViewModels {
 	/// given, either CoolTime or HeatTime.
 	/// </summary>
 	public class PatternReturnBackTimeViewModel : ViewModelBase, INavigatingAware {
-		const string Cool = nameof(CoolTime);
-		const string Heat = nameof(HeatTime);
+		const string Cool = nameof(PatternReturnBackSettingViewModel.CoolTime);
+		const string Heat = nameof(PatternReturnBackSettingViewModel.HeatTime);
 
 		string parameterKey;
 

@@ -13,19 +13,19 @@ using System.Threading.Tasks;
 
 namespace Scalable.ViewModels {
 	/// <summary>
-	/// Chooses the setback mode (none, reset or release) for the selected pattern; release needs
+	/// Chooses the setback mode (keep, release or setting) for the selected pattern; setting needs
 	/// its values from the setting page.
 	/// </summary>
 	public class PatternReturnBackViewModel : ViewModelBase, INavigatingAware {
 		private Option<ReturnBackSetting> returnBackSetting;
 
 		public PatternReturnBackViewModel(INavigationService navigationService, IFormsDialogService formsDialogService, UserTouch touch) {
-			// The release item is kept in a variable because its check state enables
+			// The setting item is kept in a variable because its check state enables
 			// PerformSetting.
-			var releaseItem = new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Release, "", true);
+			var releaseItem = new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Setting, "", true);
 			Items = new ReactiveCollection<CheckItemViewModel<PatternReturnBack>> {
-				new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Nothing, "")
-				, new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Reset, "")
+				new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Keep, "")
+				, new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Release, "")
 				, releaseItem
 			};
 
@@ -35,10 +35,10 @@ namespace Scalable.ViewModels {
 				.ToReactiveProperty(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe).AddTo(CompositeDisposable);
 			SelectedItem.Value.IsChecked = true;
 
-			// Existing values are reused only when the pattern is already in release mode;
+			// Existing values are reused only when the pattern is already in setting mode;
 			// otherwise the setting page starts from ReturnBackSetting.Release.
 			returnBackSetting = touch.SelectedPattern
-				.Filter(s => s.ReturnBack == PatternReturnBack.Release)
+				.Filter(s => s.ReturnBack == PatternReturnBack.Setting)
 				.Bind(s => s.ReturnBackSetting);
 
 			PerformSetting = releaseItem.ObserveProperty(x => x.IsChecked).ToAsyncReactiveCommand();
@@ -53,16 +53,16 @@ namespace Scalable.ViewModels {
 			PerformSave.Subscribe(async a => {
 				await touch.SelectedPattern.Match(p => {
 					switch (SelectedItem.Value.Value) {
-						case PatternReturnBack.Nothing:
+						case PatternReturnBack.Keep:
 							p.ReturnBackSetting = (Option<ReturnBackSetting>)Option.None;
 							break;
-						case PatternReturnBack.Reset:
-							// Reset also stores ReturnBackSetting.Release, so it is told apart
-							// from release by the pattern's ReturnBack value, not by this setting.
+						case PatternReturnBack.Release:
+							// ReturnBackSetting.Release has neither control, so the pattern's ReturnBack
+							// reads back as Release.
 							p.ReturnBackSetting = Option.Some(Models.ReturnBackSetting.Release);
 							break;
 						default:
-							// Release without any values shows an alert and stays on the page,
+							// Setting without any values shows an alert and stays on the page,
 							// reporting the navigation as failed.
 							if (returnBackSetting.IsNone) {
 								formsDialogService.DisplayAlertAsync("", AppResources.NotSelectedReturnbackModeMessage, AppResources.OK);

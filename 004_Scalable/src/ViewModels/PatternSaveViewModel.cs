@@ -11,7 +11,7 @@ using Scalable.Resx;
 namespace Scalable.ViewModels
 {
     /// <summary>
-    /// Lets the user choose which kind of day the selected pattern applies to, and writes the
+    /// Lets the user choose the night setback (Save) of the selected pattern, and writes the
     /// choice back to that pattern on save.
     /// </summary>
     public class PatternSaveViewModel : ViewModelBase
@@ -19,11 +19,11 @@ namespace Scalable.ViewModels
         public PatternSaveViewModel(INavigationService navigationService, UserTouch touch)
         {
             Items = new ReactiveCollection<CheckItemViewModel<PatternSave>>();
-            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.Weekday, ""));
-            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.Holiday, ""));
-            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.Monday, ""));
-            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.Friday, ""));
-            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.HolidayEve, ""));
+            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.Keep, ""));
+            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.None, ""));
+            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.X, ""));
+            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.Fifty, ""));
+            this.Items.Add(new CheckItemViewModel<PatternSave>(PatternSave.Off, ""));
 
             // Follows the touched pattern; First throws if a pattern's Save value has no matching
             // item in the five added above.

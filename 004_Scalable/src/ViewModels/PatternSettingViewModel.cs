@@ -83,12 +83,12 @@ namespace Scalable.ViewModels
                 // nothing is saved in either case.
                 switch (this.schedule.AssignMatch())
                 {
-                    case Assigning.All:
+                    case Assigning.Limit:
                         await this.formsDialogService.DisplayAlertAsync(AppResources.Confirm,
                             AppResources.ScheduleOverPatternMessage, AppResources.OK);
                         break;
 
-                    case Assigning.Duplicate:
+                    case Assigning.Overlap:
                         await this.formsDialogService.DisplayAlertAsync(AppResources.Confirm,
                             AppResources.ScheduleDuplicatedMessage, AppResources.OK);
                         break;

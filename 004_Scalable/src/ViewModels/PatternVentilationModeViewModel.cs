@@ -15,10 +15,13 @@ namespace Scalable.ViewModels
         {
             Items = new ReactiveCollection<CheckItemViewModel<PatternVentilationMode>>()
             {
-                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.Extract, ""),
-                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.Intake, ""),
-                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.DtoD, ""),
-                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.HEPA, ""),
+                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.Keep, ""),
+                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.Off, ""),
+                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.Bypass, ""),
+                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.HeatExchange, ""),
+                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.Auto, ""),
+                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.TwentyFour, ""),
+                new CheckItemViewModel<PatternVentilationMode>(PatternVentilationMode.Night, ""),
             };
             SelectedItem = new ReactiveProperty<CheckItemViewModel<PatternVentilationMode>>();
 

@@ -15,9 +15,9 @@ namespace Scalable.ViewModels
         {
             Items = new ReactiveCollection<CheckItemViewModel<PatternVentilationRunStop>>()
             {
-                new CheckItemViewModel<PatternVentilationRunStop>(PatternVentilationRunStop.Stop, ""),
-                new CheckItemViewModel<PatternVentilationRunStop>(PatternVentilationRunStop.Low, ""),
-                new CheckItemViewModel<PatternVentilationRunStop>(PatternVentilationRunStop.High, ""),
+                new CheckItemViewModel<PatternVentilationRunStop>(PatternVentilationRunStop.Keep, ""),
+                new CheckItemViewModel<PatternVentilationRunStop>(PatternVentilationRunStop.On, ""),
+                new CheckItemViewModel<PatternVentilationRunStop>(PatternVentilationRunStop.Off, ""),
             };
             SelectedItem = new ReactiveProperty<CheckItemViewModel<PatternVentilationRunStop>>();
 
@@ -41,8 +41,8 @@ namespace Scalable.ViewModels
 
         public void OnNavigatingTo(INavigationParameters parameters)
         {
-            // The "OnOff" parameter is required; First throws when the value matches none of Stop,
-            // Low or High.
+            // The "OnOff" parameter is required; First throws when the value matches none of Keep,
+            // On or Off.
             if (!parameters.TryGetValue<PatternVentilationRunStop>("OnOff", out PatternVentilationRunStop onOff)) {
                 throw new System.InvalidOperationException("換気運転設定が必要です。");
             }

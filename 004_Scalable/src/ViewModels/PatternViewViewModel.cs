@@ -78,7 +78,7 @@ namespace Scalable.ViewModels
         }
 
         public ReadOnlyReactiveProperty<ScheduleAssignableViewModel> SelectedAssignable { get; }
-        public ReadOnlyReactiveProperty<MasterScheduleViewModel> SelectedSchedule { get; }
+        public ReadOnlyReactiveProperty<ScheduleAssignableViewModel> SelectedSchedule { get; }
         public AsyncReactiveCommand PerformAdd { get; }
         public AsyncReactiveCommand<PatternElement> PerformChartAdd { get; }
         public AsyncReactiveCommand<PatternElement> PerformEdit { get; }

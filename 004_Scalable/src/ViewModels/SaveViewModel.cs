@@ -16,10 +16,10 @@ namespace Scalable.ViewModels
             // The order of the items is the display order; the text is empty for all of them.
             Items = new ReactiveCollection<CheckItemViewModel<Save>>
             {
-                new CheckItemViewModel<Save>(Save.NotUsed, "", false),
-                new CheckItemViewModel<Save>(Save.DemandCooling, "", false),
-                new CheckItemViewModel<Save>(Save.DemandHeating, "", false),
-                new CheckItemViewModel<Save>(Save.SaveAuto, "", false)
+                new CheckItemViewModel<Save>(Save.None, "", false),
+                new CheckItemViewModel<Save>(Save.X, "", false),
+                new CheckItemViewModel<Save>(Save.Fifty, "", false),
+                new CheckItemViewModel<Save>(Save.Off, "", false)
             };
             // First throws if the indoor's Save value has no matching item, so every Save value
             // must appear in Items.

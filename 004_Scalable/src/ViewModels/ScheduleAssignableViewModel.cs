@@ -1,4 +1,5 @@
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using Scalable.Extensions;
 using Scalable.Models;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using Prism.Navigation;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using Scalable.Extensions;
 using Scalable.Models;
 using Scalable.Services;

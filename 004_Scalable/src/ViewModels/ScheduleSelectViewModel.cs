@@ -1,8 +1,10 @@
 using Prism.Navigation;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using Scalable.Extensions;
 using Scalable.Models;
 using Scalable.Services;
+using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;

@@ -1,7 +1,9 @@
 using Prism.Navigation;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using Scalable.Extensions;
 using Scalable.Models;
+using System.Reactive.Linq;
 
 namespace Scalable.ViewModels
 {

@@ -6,7 +6,6 @@ using Scalable.Services;
 using System;
 using System.Reactive;
 using System.Reactive.Linq;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using static Scalable.Resx.AppResources;
 
@@ -173,9 +172,9 @@ namespace Scalable.ViewModels
                 .ToReactiveProperty()
                 .AddTo(CompositeDisposable);
 
-            // Outdoor accounts get the clock setting title; every other network area shows the
+            // Intranet accounts get the clock setting title; every other network area shows the
             // cloud title.
-            this.ClockSettingName = account.NetworkArea.Equals(NetworkArea.OUTDOOR) ? SettingClock : Cloud;
+            this.ClockSettingName = account.NetworkArea.Equals(NetworkArea.Intranet) ? SettingClock : Cloud;
             this.Clock = clock
                 .ObserveProperty(x => x.Current)
                 .ToReadOnlyReactiveProperty()
@@ -183,7 +182,7 @@ namespace Scalable.ViewModels
 
             this.ModeSetting = outdoorOption
                 .ObserveProperty(x => x.ModeSetting)
-                .ToReadOnlyReactiveProperty(ModeSetting.AUTO)
+                .ToReadOnlyReactiveProperty(Scalable.ModeSetting.Normal)
                 .AddTo(CompositeDisposable);
 
             this.ClientVersion = software
@@ -250,7 +249,7 @@ namespace Scalable.ViewModels
                     return;
                 }
 
-                await Launcher.OpenAsync(new Uri(InfomationUrl));
+                Device.OpenUri(new Uri(InfomationUrl));
             });
 
             this.PerformLogout = new AsyncReactiveCommand();

@@ -76,19 +76,19 @@ namespace Scalable.ViewModels
         private string propertyName;
 
         /// <summary>
-        /// Keys are UserSetting property names, which lets callers pass nameof(...) directly as
+        /// Keys are IIndoorConfig property names, which lets callers pass nameof(...) directly as
         /// PropertyName.
         /// </summary>
         static readonly Dictionary<string, string> titleResources = new Dictionary<string, string>
         {
-            { nameof(UserSetting.CoolMinTemperature), $"{AppResources.TemperatureRangeCool} {AppResources.Minimum}" },
-            { nameof(UserSetting.CoolMaxTemperature), $"{AppResources.TemperatureRangeCool} {AppResources.Maximum}" },
-            { nameof(UserSetting.HeatMinTemperature), $"{AppResources.TemperatureRangeHeat} {AppResources.Minimum}" },
-            { nameof(UserSetting.HeatMaxTemperature), $"{AppResources.TemperatureRangeHeat} {AppResources.Maximum}" },
-            { nameof(UserSetting.DryMinTemperature), $"{AppResources.TemperatureRangeDry} {AppResources.Minimum}" },
-            { nameof(UserSetting.DryMaxTemperature), $"{AppResources.TemperatureRangeDry} {AppResources.Maximum}" },
-            { nameof(UserSetting.AutoMinTemperature), $"{AppResources.TemperatureRangeAuto} {AppResources.Minimum}" },
-            { nameof(UserSetting.AutoMaxTemperature), $"{AppResources.TemperatureRangeAuto} {AppResources.Maximum}" },
+            { nameof(IIndoorConfig.CoolMinTemperature), $"{AppResources.TemperatureRangeCool} {AppResources.Minimum}" },
+            { nameof(IIndoorConfig.CoolMaxTemperature), $"{AppResources.TemperatureRangeCool} {AppResources.Maximum}" },
+            { nameof(IIndoorConfig.HeatMinTemperature), $"{AppResources.TemperatureRangeHeat} {AppResources.Minimum}" },
+            { nameof(IIndoorConfig.HeatMaxTemperature), $"{AppResources.TemperatureRangeHeat} {AppResources.Maximum}" },
+            { nameof(IIndoorConfig.DryMinTemperature), $"{AppResources.TemperatureRangeDry} {AppResources.Minimum}" },
+            { nameof(IIndoorConfig.DryMaxTemperature), $"{AppResources.TemperatureRangeDry} {AppResources.Maximum}" },
+            { nameof(IIndoorConfig.AutoMinTemperature), $"{AppResources.TemperatureRangeAuto} {AppResources.Minimum}" },
+            { nameof(IIndoorConfig.AutoMaxTemperature), $"{AppResources.TemperatureRangeAuto} {AppResources.Maximum}" },
         };
     }
 }

@@ -27,15 +27,15 @@ namespace Scalable.ViewModels
             {
                 // Fahrenheit has a single display mode, so the step toggles are ignored unless
                 // Celsius is chosen.
-                var display = TemperatureDisplay.DegreeCelsiusOne;
+                var display = TemperatureDisplay.CelciusOne;
 
                 if(this.Celcius.Value)
                 {
-                    display = this.PitchOne.Value ? TemperatureDisplay.DegreeCelsiusOne : TemperatureDisplay.DegreeCelsiusHalf;
+                    display = this.PitchOne.Value ? TemperatureDisplay.CelciusOne : TemperatureDisplay.CelciusPointFive;
                 }
                 else
                 {
-                    display = TemperatureDisplay.DegreeFaraniet;
+                    display = TemperatureDisplay.FahrenheitOne;
                 }
 
                 userSetting.SaveTemperature(display);

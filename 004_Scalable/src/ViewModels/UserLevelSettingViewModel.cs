@@ -33,8 +33,8 @@ namespace Scalable.ViewModels
             // Exactly one entry per AccessLevel value the screen offers; SelectedItem looks levels
             // up here with First, so a user whose level has no entry makes that lookup throw.
             this.Items = new ReactiveCollection<CheckItemViewModel<AccessLevel>> {
-                new CheckItemViewModel<AccessLevel>(Models.AccessLevel.Administrator, "", false),
-                new CheckItemViewModel<AccessLevel>(Models.AccessLevel.User, "", false)
+                new CheckItemViewModel<AccessLevel>(AccessLevel.Administrators, "", false),
+                new CheckItemViewModel<AccessLevel>(AccessLevel.Users, "", false)
             };
 
             // Choose skips the empty case, so SelectedItem follows only a present SelectedUserInfo
@@ -73,9 +73,9 @@ namespace Scalable.ViewModels
             });
         }
 
-        public ReactiveCollection<CheckItemViewModel<Models.AccessLevel>> Items { get; }
+        public ReactiveCollection<CheckItemViewModel<AccessLevel>> Items { get; }
 
-        public ReactiveProperty<CheckItemViewModel<Models.AccessLevel>> SelectedItem { get; }
+        public ReactiveProperty<CheckItemViewModel<AccessLevel>> SelectedItem { get; }
 
         public AsyncReactiveCommand PerformBack { get; private set; }
 

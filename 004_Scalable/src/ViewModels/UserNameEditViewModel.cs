@@ -80,6 +80,6 @@ namespace Scalable.ViewModels
 
         public AsyncReactiveCommand PerformSave { get; private set; }
 
-        public int MaximumUsername => Models.UserInfo.MaximumUsername();
+        public int MaximumUsername => UserInfo.MaximumUsername();
     }
 }

@@ -12,7 +12,7 @@ using Xamarin.Forms;
 namespace Scalable.ViewModels
 {
     /// <summary>
-    /// Password screen that runs as a small state machine: Current, then Create, then Confirm, all
+    /// Password screen that runs as a small state machine: Old, then New, then Verify, all
     /// through the one Save command and one Password field.
     /// </summary>
     public class UserPasswordEditViewModel : ViewModelBase
@@ -29,13 +29,13 @@ namespace Scalable.ViewModels
             this.formsDialogService = formsDialogService;
             this.touch = touch;
 
-            // A user being added has no old password to check, so that path starts at Create.
-            this.PasswordInputMode = (touch.IsUserAdd) ? PasswordInputMode.Create : PasswordInputMode.Current;
+            // A user being added has no old password to check, so that path starts at New.
+            this.PasswordInputMode = (touch.IsUserAdd) ? PasswordInputMode.New : PasswordInputMode.Old;
 
-            // Taken once at construction; with no selected user it is empty, so Current mode then
+            // Taken once at construction; with no selected user it is empty, so Old mode then
             // matches only an empty entry.
             string currentPassword = touch.SelectedUserInfo.GetOr(default(IUserInfo))?.Password ?? string.Empty;
-            // Holds the first entry between Create and Confirm; it lives in the closure, not in a
+            // Holds the first entry between New and Verify; it lives in the closure, not in a
             // bound property.
             string newPassword = string.Empty;
 
@@ -48,7 +48,7 @@ namespace Scalable.ViewModels
             Password = new ReactiveProperty<string>(string.Empty);
 
             // Save is enabled only while the current text passes CheckValidPassword, including in
-            // Current and Confirm modes.
+            // Old and Verify modes.
             var isExecute = Password
                 .Select(p => UserInfo.CheckValidPassword(p));
 
@@ -57,15 +57,15 @@ namespace Scalable.ViewModels
             {
                 switch (PasswordInputMode)
                 {
-                    case PasswordInputMode.Create:
+                    case PasswordInputMode.New:
                         newPassword = Password.Value;
                         // Clearing the field before switching mode makes the user type the
-                        // password again for Confirm.
+                        // password again for Verify.
                         Password.Value = string.Empty;
-                        PasswordInputMode = PasswordInputMode.Confirm;
+                        PasswordInputMode = PasswordInputMode.Verify;
                         break;
-                    case PasswordInputMode.Confirm:
-                        // On mismatch the mode stays Confirm and the field keeps its text, so the
+                    case PasswordInputMode.Verify:
+                        // On mismatch the mode stays Verify and the field keeps its text, so the
                         // user retries only the confirmation.
                         if (!object.Equals(newPassword, Password.Value))
                         {
@@ -84,9 +84,9 @@ namespace Scalable.ViewModels
 
                         await navigationService.GoBackAsync();
                         break;
-                    case PasswordInputMode.Current:
-                        // A wrong current password leaves the mode at Current; only a match moves
-                        // on to Create with a cleared field.
+                    case PasswordInputMode.Old:
+                        // A wrong current password leaves the mode at Old; only a match moves
+                        // on to New with a cleared field.
                         if (!object.Equals(currentPassword, Password.Value))
                         {
 
@@ -94,7 +94,7 @@ namespace Scalable.ViewModels
                             break;
                         }
 
-                        PasswordInputMode = PasswordInputMode.Create;
+                        PasswordInputMode = PasswordInputMode.New;
                         Password.Value = string.Empty;
                         break;
                 }

@@ -5,14 +5,11 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Concurrency;
 using Prism.Ioc;
-using Prism.Logging;
 using Prism.Mvvm;
 using Prism.Services;
 using Prism.Navigation;
-using Prism.Commands;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Reactive.Bindings.ObjectExtensions;
 using Xamarin.Forms.Internals;
 using Scalable.Resx;
 using Scalable.Models;
@@ -188,7 +185,7 @@ namespace Scalable.ViewModels
                     this.AreaSelected.Value = count != 0;
                 });
 
-            // Saving needs a non-blank name and password, edit rights, and either the NetworkUsers
+            // Saving needs a non-blank name and password, edit rights, and either the Administrators
             // level or at least one allowed area. For example, a name and password at another
             // level with zero areas leaves Save disabled.
             var canSave =
@@ -196,7 +193,7 @@ namespace Scalable.ViewModels
                      this.Username.Select(p => !string.IsNullOrWhiteSpace(p)),
                      this.Password.Select(p => !string.IsNullOrWhiteSpace(p)),
                      this.IsEditable,
-                     this.Level.Select(p => p.Equals(AccessLevel.NetworkUsers)),
+                     this.Level.Select(p => p.Equals(AccessLevel.Administrators)),
                      AreaSelected,
                      (n, p, i, l, a) => n && p && i && (l || a));
 
@@ -210,7 +207,7 @@ namespace Scalable.ViewModels
                     if (this.Accesses.Value == Enumerable.Empty<UserAccess>())
                     {
                         // Fills in one entry per indoor so every area is covered. Areas are
-                        // allowed only for NetworkUsers; for any other level they are all denied.
+                        // allowed only for Administrators; for any other level they are all denied.
                         // Nothing happens when no user is selected.
                         this.touch.SelectedUserInfo.Match
                         (
@@ -220,7 +217,7 @@ namespace Scalable.ViewModels
                                 .Select(i => new UserAccess
                                 {
                                     Id = i.Id,
-                                    Allow = this.Level.Value.Equals(AccessLevel.NetworkUsers)
+                                    Allow = this.Level.Value.Equals(AccessLevel.Administrators)
                                 })
                                 .ToArray();
                             },

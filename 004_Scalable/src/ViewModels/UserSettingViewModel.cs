@@ -1,7 +1,6 @@
 using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Scalable.Core.Misc;
 using Scalable.Models;
 using Scalable.Resx;
 using Scalable.Services;

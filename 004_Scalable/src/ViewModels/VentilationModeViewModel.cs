@@ -20,9 +20,9 @@ namespace Scalable.ViewModels
             // mode without an entry is passed.
             Items = new ReactiveCollection<CheckItemViewModel<VentilationMode>>()
             {
-                new CheckItemViewModel<VentilationMode>(VentilationMode.Standard,string.Empty,false),
-                new CheckItemViewModel<VentilationMode>(VentilationMode.Approximate, string.Empty,false),
-                new CheckItemViewModel<VentilationMode>(VentilationMode.Intense,string.Empty,false),
+                new CheckItemViewModel<VentilationMode>(VentilationMode.Bypass,string.Empty,false),
+                new CheckItemViewModel<VentilationMode>(VentilationMode.HeatExchange, string.Empty,false),
+                new CheckItemViewModel<VentilationMode>(VentilationMode.Auto,string.Empty,false),
             };
             SelectedItem = new ReactiveProperty<CheckItemViewModel<VentilationMode>>();
 

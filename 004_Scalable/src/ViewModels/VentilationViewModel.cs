@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Reactive.Linq;
-using Prism.Commands;
 using Prism.Events;
-using Prism.Logging;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;

@@ -1,6 +1,4 @@
 using System;
-using Prism.Commands;
-using Prism.Logging;
 using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -1,5 +1,4 @@
 using Microsoft.AppCenter.Analytics;
-using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
@@ -34,7 +33,7 @@ namespace Scalable.ViewModels
 
         public ReactiveProperty<string> Building { get; private set; } = new ReactiveProperty<string>(" ");
 
-        public ReactiveProperty<AccessLevel> AccessLevel { get; private set; } = new ReactiveProperty<AccessLevel>(Scalable.AccessLevel.User);
+        public ReactiveProperty<AccessLevel> AccessLevel { get; private set; } = new ReactiveProperty<AccessLevel>(Scalable.AccessLevel.Users);
 
         public ZoneViewModel(INavigationService navigationService, IFormsDialogService formsDialogService, UserAccount account, UserTouch touch, UserSetting setting, Bms bms, Software software)
         {
@@ -138,8 +137,8 @@ namespace Scalable.ViewModels
             PerformOperation.Subscribe(async x => 
             {
                 var unit = (IndoorViewModel)x;
-                // PAC units have no operation page.
-                if (unit.UnitType == UnitType.PAC)
+                // Monitoring-only (General) units have no operation page.
+                if (unit.UnitType == UnitType.General)
                 {
                     await formsDialogService.DisplayAlertAsync("", AppResources.UnavailableFunctionErrorMessage, AppResources.OK);
                     return;
@@ -195,10 +194,10 @@ namespace Scalable.ViewModels
                 var result = await formsDialogService.DisplayIndicatorAsync(AppResources.LoggedInMessage, account.Login);
                 if (result.IsFail)
                 {
-                    // A failed result that carries no status is reported as Unknown.
-                    var status = result.GetFailOr(ConnectionStatus.Unknown);
-                    // The error text depends on whether the account is outside the network area.
-                    await formsDialogService.DisplayAlertAsync("", status.ToErrorMessage(account.NetworkArea == NetworkArea.Outside), AppResources.OK);
+                    // A failed result that carries no status is reported as None.
+                    var status = result.GetFailOr(ConnectionStatus.None);
+                    // The error text depends on whether the account is on the intranet.
+                    await formsDialogService.DisplayAlertAsync("", status.ToErrorMessage(account.NetworkArea == NetworkArea.Intranet), AppResources.OK);
                     // The leading slash makes the login page the new navigation root.
                     await navigationService.NavigateAsync("/LoginPage");
                     return;

@@ -1,7 +1,6 @@
 using CommonServiceLocator;
 using Prism.Mvvm;
 using Prism.Navigation;
-using Scalable.Helpers;
 using Scalable.Models;
 using Scalable.Resx;
 using Scalable.ViewModels;

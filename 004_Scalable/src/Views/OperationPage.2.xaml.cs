@@ -7,7 +7,6 @@ using Xamarin.Essentials;
 using Prism.Unity;
 using Prism.Mvvm;
 
-using Scalable.Helpers;
 using Scalable.Services;
 
 namespace Scalable.Views
@@ -15,6 +14,8 @@ namespace Scalable.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OperationPage : ContentPage, ISecondaryExpandable
     {
+        private OperationPage Page;
+
         /// <summary>
         /// Built in code rather than XAML. Every binding path below resolves against
         /// SelectedIndoor.Value, the BindingContext set on rootGrid, not against the page's view
@@ -279,15 +280,8 @@ namespace Scalable.Views
             temperatureList.SetBinding(Controls.TemperatureListView.DisplayProperty, "TemperatureDisplay.Value");
             temperatureList.SetBinding(Controls.TemperatureListView.SelectedValueProperty, "SetTemperature.Value");
 
-            var upperLowerLoader = new UpperLowerTemperatureTemplateLoader { root = this };
-            var upperLowerTemplate = new DataTemplate(upperLowerLoader.LoadDataTemplate);
-            upperLowerLoader.parentValues = new object[] { upperLowerTemplate, temperatureList, temperatureGrid, controlGrid, mainGrid, menuContainer, rootGrid, this };
-            temperatureList.SetValue(Controls.TemperatureListView.UpperLowerTemperatureTemplateProperty, upperLowerTemplate);
-
-            var selectedLoader = new SelectedTemperatureTemplateLoader { root = this };
-            var selectedTemplate = new DataTemplate(selectedLoader.LoadDataTemplate);
-            selectedLoader.parentValues = new object[] { selectedTemplate, temperatureList, temperatureGrid, controlGrid, mainGrid, menuContainer, rootGrid, this };
-            temperatureList.SetValue(Controls.TemperatureListView.SelectedTemperatureTemplateProperty, selectedTemplate);
+            temperatureList.SetValue(Controls.TemperatureListView.UpperLowerTemperatureTemplateProperty, temperatureTemplate);
+            temperatureList.SetValue(Controls.TemperatureListView.SelectedTemperatureTemplateProperty, selectedTemperatureTemplate);
             temperatureGrid.Children.Add(temperatureList);
 
             var dualTemperatureList = new Controls.DualTemperatureListView
@@ -310,15 +304,8 @@ namespace Scalable.Views
             dualTemperatureList.SetBinding(Controls.DualTemperatureListView.SelectedCoolValueProperty, "AutoCoolSetTemperature.Value");
             dualTemperatureList.SetBinding(Controls.DualTemperatureListView.SelectedHeatValueProperty, "AutoHeatSetTemperature.Value");
 
-            var dualUpperLowerLoader = new DualUpperLowerTemperatureTemplateLoader { root = this };
-            var dualUpperLowerTemplate = new DataTemplate(dualUpperLowerLoader.LoadDataTemplate);
-            dualUpperLowerLoader.parentValues = new object[] { dualUpperLowerTemplate, dualTemperatureList, temperatureGrid, controlGrid, mainGrid, menuContainer, rootGrid, this };
-            dualTemperatureList.SetValue(Controls.DualTemperatureListView.UpperLowerTemperatureTemplateProperty, dualUpperLowerTemplate);
-
-            var dualSelectedLoader = new DualSelectedTemperatureTemplateLoader { root = this };
-            var dualSelectedTemplate = new DataTemplate(dualSelectedLoader.LoadDataTemplate);
-            dualSelectedLoader.parentValues = new object[] { dualSelectedTemplate, dualTemperatureList, temperatureGrid, controlGrid, mainGrid, menuContainer, rootGrid, this };
-            dualTemperatureList.SetValue(Controls.DualTemperatureListView.SelectedTemperatureTemplateProperty, dualSelectedTemplate);
+            dualTemperatureList.SetValue(Controls.DualTemperatureListView.UpperLowerTemperatureTemplateProperty, temperatureTemplate);
+            dualTemperatureList.SetValue(Controls.DualTemperatureListView.SelectedTemperatureTemplateProperty, selectedTemperatureTemplate);
             temperatureGrid.Children.Add(dualTemperatureList);
 
             var airTemperaturePanel = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand };
@@ -604,7 +591,7 @@ namespace Scalable.Views
         /// </summary>
         private static object ProvideDensity(string type, string convert, string dp)
         {
-            var density = new DensityExtension { pageType = PageType.Operation, Dp = dp };
+            var density = new DensityExtension { pageType = PageType.Detail, Dp = dp };
             if (type != null)
                 density.type = type;
             if (convert != null)

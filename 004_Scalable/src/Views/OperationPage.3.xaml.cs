@@ -13,17 +13,12 @@ namespace Scalable.Views
 		private readonly DataTemplate temperatureTemplate = new DataTemplate(CreateTemperatureLabel);
 		private readonly DataTemplate selectedTemperatureTemplate = new DataTemplate(CreateSelectedTemperatureLabel);
 
-		public OperationPage() : base()
-		{
-			InitializeComponent();
-		}
-
 		private static double Density(string dp)
 		{
 			var extension = new DensityExtension
 			{
 				type = "Minimun",
-				pageType = PageType.Operation,
+				pageType = PageType.Detail,
 				Dp = dp
 			};
 			// Called outside XAML, so no service provider is passed. The result is cast to double,

@@ -3,7 +3,6 @@ using Scalable.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism.Navigation;
-using Scalable.Core;
 using Scalable.Services;
 using CommonServiceLocator;
 using System.Reactive.Linq;
@@ -38,9 +37,9 @@ namespace Scalable.Views
                         Order = ToolbarItemOrder.Secondary,
                         Command = opsViewModel.PerformSetting
                     });
-                    // Only Admin gets Locking, placed second. Other levels see Setting, Schedule,
+                    // Only Administrators get Locking, placed second. Other levels see Setting, Schedule,
                     // Refresh, since the menu shows items in the order they are added.
-                    if(level.Equals(AccessLevel.Admin))
+                    if(level.Equals(AccessLevel.Administrators))
                     {
                         ToolbarItems.Add(new ToolbarItem()
                         {

@@ -9,6 +9,9 @@ namespace Scalable.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OtherSettingPage : ContentPage, IGoBack
     {
+        private OtherSettingPage Page;
+        private Label VentilationModeLabel;
+
         private void InitializeComponent()
         {
             Page = this;

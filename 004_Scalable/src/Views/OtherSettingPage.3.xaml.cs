@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Prism.Commands;
 using Scalable.Controls;
 using Xamarin.Forms;
 
@@ -12,9 +11,9 @@ namespace Scalable.Views
         /// follow-up AfterBackCommand through XAML.
         /// </summary>
         public static readonly BindableProperty BackCommandProperty =
-            BindableProperty.Create(nameof(BackCommand), typeof(ICommand), typeof(SettingsPage));
+            BindableProperty.Create(nameof(BackCommand), typeof(ICommand), typeof(OtherSettingPage));
 
         public static readonly BindableProperty AfterBackCommandProperty =
-            BindableProperty.Create(nameof(AfterBackCommand), typeof(ICommand), typeof(SettingsPage));
+            BindableProperty.Create(nameof(AfterBackCommand), typeof(ICommand), typeof(OtherSettingPage));
     }
 }

@@ -1,9 +1,6 @@
 using Reactive.Bindings;
 using Scalable.Controls;
-using Scalable.Model.Communication;
-using Scalable.Model.Ventilation;
 using Scalable.Resx;
-using Scalable.Services.Busyness;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Scalable.Views
 {
-    [XamlFilePath("Views\\Patterns\\PatternMasterPage.xaml")]
     public partial class PatternMasterPage : ExtendedMasterDetailPage
     {
         public PatternMasterPage()

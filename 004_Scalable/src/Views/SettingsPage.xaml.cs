@@ -13,30 +13,12 @@ namespace Scalable.Views
     public partial class SettingsPage : ContentPage, Scalable.Controls.IGoBack
     {
         /// <summary>
-        /// Builds the page in code unless a runtime XAML source is available for this page, in
-        /// which case the runtime loader runs instead and none of the code below does. The clock
-        /// row gets three copies of its labels because each platform or idiom view needs its own
-        /// instances.
+        /// Builds the page in code. The clock row gets three copies of its labels because each
+        /// platform or idiom view needs its own instances.
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
         private void InitializeComponent()
         {
-            if (Xamarin.Forms.Internals.ResourceLoader.CanProvideContentFor(new Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery
-            {
-                AssemblyName = typeof(SettingsPage).GetTypeInfo().Assembly.GetName(),
-                ResourcePath = "Views/SettingsPage.xaml",
-                Instance = this
-            }))
-            {
-                __InitComponentRuntime();
-                return;
-            }
-            if (Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider(GetType()) != null)
-            {
-                __InitComponentRuntime();
-                return;
-            }
-
             Resources = new ResourceDictionary();
             var labelStyle = new Style(typeof(Label));
             labelStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = FindStaticResource("AppFontFamily") });

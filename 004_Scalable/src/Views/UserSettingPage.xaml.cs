@@ -9,7 +9,6 @@ using Scalable.Resx;
 
 namespace Scalable.Views
 {
-	[XamlFilePath("Views\\Users\\UserSettingPage.xaml")]
 	public partial class UserSettingPage : ContentPage
 	{
 		public UserSettingPage()

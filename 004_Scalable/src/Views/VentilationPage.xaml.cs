@@ -3,16 +3,6 @@ using System.Runtime.CompilerServices;
 using Xamarin.Forms.Xaml;
 using Scalable;
 using Scalable.Controls;
-using Scalable.TeeChartBCG;
-using Scalable.Utils;
-using Scalable.Utils.Logger;
-using Scalable.Utils.UIProcess;
-using Scalable.Utils.WarningByThresholds;
-using Scalable.Views.Graphs;
-using Scalable.Views.Widgets;
-using Scalable.Views.Widgets.Types;
-using Scalable.ViewModels.Widgets;
-using Scalable.ViewModels.Widgets.Types;
 
 namespace Scalable.Views
 {

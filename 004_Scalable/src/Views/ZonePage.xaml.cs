@@ -2,13 +2,8 @@ using System.Reactive.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Scalable.Jalberio.Data;
-using Scalable.Exceptions;
-using Scalable.Device;
 using Reactive.Bindings.Extensions;
 using System.Reactive.Concurrency;
-using Scalable.Data.Models;
-using static Scalable.Exceptions.ExceptionCode;
 using Prism.Services;
 
 namespace Scalable.Views
