@@ -30,7 +30,9 @@ namespace Forms.Headless
         public static void Init(TargetIdiom idiom = TargetIdiom.Phone)
         {
             services?.StopTimers();
-            Context = new HeadlessSynchronizationContext(Thread.CurrentThread);
+            // The same thread keeps its context, since a scheduler made in an earlier start (such
+            // as ReactiveProperty's) still posts to it.
+            Context = Context != null && Context.IsMainThread ? Context : new HeadlessSynchronizationContext(Thread.CurrentThread);
             SynchronizationContext.SetSynchronizationContext(Context);
             services = new HeadlessPlatformServices();
             Device.PlatformServices = services;

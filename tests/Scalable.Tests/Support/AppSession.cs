@@ -90,6 +90,43 @@ namespace Scalable.Tests.Support
         public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element
             => Descendants(root).OfType<T>().First(e => match == null || match(e));
 
+        /// <summary>A user's tap: a button's click, else the view's tap gesture.</summary>
+        public static void Tap(View view)
+        {
+            if (view is Button button)
+                ((IButtonController)button).SendClicked();
+            else
+                view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+        }
+
+        /// <summary>
+        /// Starts the app with consent given and logs in through LoginPage's controls in the cloud
+        /// (Internet) area, whose address is set to the stand-in: its owndevices lead back to it.
+        /// </summary>
+        public static AppSession StartLoggedIn(Controller.Running controller, string username = "admin001", string password = "adminpass1", TargetIdiom idiom = TargetIdiom.Phone)
+        {
+            var first = Start(idiom: idiom);
+            var setting = first.Resolve<Scalable.Models.UserSetting>();
+            setting.SavePrivacyConsent(true);
+            setting.SaveInternetAddress(controller.BaseUri);
+            var session = first.Restart(idiom);
+            session.LogIn(username, password, internet: true);
+            return session;
+        }
+
+        /// <summary>Types the name and password into LoginPage's entries, picks the area and taps Login.</summary>
+        public void LogIn(string username, string password, bool internet)
+        {
+            var login = WaitForPage<Scalable.Views.LoginPage>();
+            Find<Entry>(login, e => !e.IsPassword).Text = username;
+            Find<Entry>(login, e => e.IsPassword).Text = password;
+            var boxes = Descendants(login).OfType<Scalable.Controls.RadioButton>().ToList();
+            var vm = (Scalable.ViewModels.LoginViewModel)login.BindingContext;
+            if (internet != vm.IsInternet.Value)
+                Tap(internet ? boxes[1] : boxes[0]);
+            Tap(Find<Scalable.Controls.LabelButton>(login, b => b.Command == vm.LoginCommand));
+        }
+
         public IReadOnlyList<AlertArguments> Alerts => Headless.Alerts;
 
         public void AnswerAlert(bool accept) => Headless.AnswerAlert(accept);

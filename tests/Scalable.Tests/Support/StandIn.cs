@@ -12,9 +12,9 @@ namespace Scalable.Tests.Support
         private static Running intranet;
 
         /// <summary>The example state file, changed by the test where it needs.</summary>
-        public static string StateFile(Action<JsonNode> edit = null)
+        public static string StateFile(Action<JsonNode> edit = null, [System.Runtime.CompilerServices.CallerFilePath] string source = "")
         {
-            var dir = AppContext.BaseDirectory;
+            var dir = Path.GetDirectoryName(source);
             while (!File.Exists(Path.Combine(dir, "Scalable.sln")))
                 dir = Path.GetDirectoryName(dir);
             var state = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "stubs", "Controller", "state.example.json")),
