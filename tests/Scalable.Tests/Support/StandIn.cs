@@ -33,7 +33,8 @@ namespace Scalable.Tests.Support
 
         /// <summary>
         /// The one stand-in that discovery finds: 127.0.0.2 on the default ports, its token over
-        /// https trusted through SSL_CERT_FILE, which the process reads once, so it is started once.
+        /// https trusted through SSL_CERT_FILE (test.runsettings), which the process reads once, so it
+        /// is started once.
         /// </summary>
         public static Running Intranet
         {
@@ -41,12 +42,10 @@ namespace Scalable.Tests.Support
             {
                 if (intranet == null)
                 {
-                    var bundle = AppSession.NewFolder() + ".pem";
-                    Directory.CreateDirectory(Path.GetDirectoryName(bundle));
+                    var bundle = Environment.GetEnvironmentVariable("SSL_CERT_FILE") ?? AppSession.NewFolder() + ".pem";
                     intranet = Controller.Program.Start(new[] { StateFile(s => s["users"].AsArray().Add(JsonNode.Parse(
                         "{\"id\":\"0b8e4c1d-2f3a-4b5c-8d9e-0f1a2b3c4d5e\",\"username\":\"Integrator\",\"password\":\"integrator1\",\"level\":3,\"accesses\":[],\"ownDevices\":[]}"))),
                         "127.0.0.2", "--cert-bundle", bundle });
-                    Environment.SetEnvironmentVariable("SSL_CERT_FILE", intranet.CertBundle);
                     Configure.Discovery("127.0.0.2:" + intranet.DiscoveryPort);
                 }
                 return intranet;
