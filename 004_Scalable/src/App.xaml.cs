@@ -118,6 +118,7 @@ namespace Scalable
             containerRegistry.RegisterForNavigation<PatternDayOfSchedulePage>();
             containerRegistry.RegisterForNavigation<PatternInhibitPage>();
             containerRegistry.RegisterForNavigation<PatternInhibitValuePage>();
+            containerRegistry.RegisterForNavigation<PatternMasterPage>();
             containerRegistry.RegisterForNavigation<PatternModePage>();
             containerRegistry.RegisterForNavigation<PatternOnOffPage>();
             containerRegistry.RegisterForNavigation<PatternReturnBackPage>();
@@ -125,11 +126,13 @@ namespace Scalable
             containerRegistry.RegisterForNavigation<PatternReturnBackTemperaturePage>();
             containerRegistry.RegisterForNavigation<PatternReturnBackTimePage>();
             containerRegistry.RegisterForNavigation<PatternSavePage>();
+            containerRegistry.RegisterForNavigation<PatternSettingPage>();
             containerRegistry.RegisterForNavigation<PatternTemperaturePage>();
             containerRegistry.RegisterForNavigation<PatternTimePage>();
             containerRegistry.RegisterForNavigation<PatternVentilationModePage>();
             containerRegistry.RegisterForNavigation<PatternVentilationOnOffPage>();
             containerRegistry.RegisterForNavigation<PatternVentilationPage>();
+            containerRegistry.RegisterForNavigation<PatternViewForPhonePage>();
             containerRegistry.RegisterForNavigation<PrivacyProtectionPage>();
             containerRegistry.RegisterForNavigation<SavePage>();
             containerRegistry.RegisterForNavigation<ScheduleEditPage>();
