@@ -46,7 +46,8 @@ namespace Scalable.Services
             this.cache = pairs.Match(
                 res => res.hs
                     .SelectMany(
-                        h => res.ms.Where(m => m.Id == h.Id || h.Id == -1),
+                        // A record of id -1 belongs to no unit: it is shown once, with a map of no zones.
+                        h => h.Id == -1 ? new[] { new AcMapDto { Id = -1, Zone = new Zone[0] } } : res.ms.Where(m => m.Id == h.Id),
                         (h, m) => new History(h, m)
                     )
                     .OrderByDescending(history => history.Date),

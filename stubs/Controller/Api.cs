@@ -39,8 +39,8 @@ namespace Controller
             api.AddEndpointFilter(async (context, next) =>
                 User(state, context.HttpContext) == null ? Results.Unauthorized() : await next(context));
 
-            api.MapGet("AcMaps", () => Locked(state, () => state.AcMaps));
-            api.MapGet("AcUnits", () => Locked(state, () => state.AcUnits));
+            api.MapGet("AcMaps", (HttpContext context) => Locked(state, () => Allowed(state, context, state.AcMaps)));
+            api.MapGet("AcUnits", (HttpContext context) => Locked(state, () => Allowed(state, context, state.AcUnits)));
             api.MapGet("AcUnits/{id}", (string id) => Locked(state, () => State.Find(state.AcUnits, "id", id)));
             api.MapPut("AcUnits/{id}", async (string id, HttpRequest request) =>
             {
@@ -238,6 +238,18 @@ namespace Controller
                 return header.Length == 2 && header[0].Equals("bearer", StringComparison.OrdinalIgnoreCase) && state.Tokens.TryGetValue(header[1], out var user)
                     ? user : null;
             }
+        }
+
+        // A plain user (level Users) gets only the units its accesses allow; other levels get all.
+        static JsonNode Allowed(State state, HttpContext context, JsonArray units)
+        {
+            var user = User(state, context);
+            if ((int)user["level"] != 2)
+            {
+                return units;
+            }
+            var allowed = user["accesses"].AsArray().Where(a => (bool)a["allow"]).Select(a => (int)a["id"]).ToHashSet();
+            return new JsonArray(units.Where(u => allowed.Contains((int)u["id"])).Select(u => u.DeepClone()).ToArray());
         }
 
         // Answers a copy of what read gives, taken under the lock; null answers 404.

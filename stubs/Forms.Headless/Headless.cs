@@ -30,9 +30,10 @@ namespace Forms.Headless
         public static void Init(TargetIdiom idiom = TargetIdiom.Phone)
         {
             services?.StopTimers();
-            // The same thread keeps its context, since a scheduler made in an earlier start (such
-            // as ReactiveProperty's) still posts to it.
-            Context = Context != null && Context.IsMainThread ? Context : new HeadlessSynchronizationContext(Thread.CurrentThread);
+            // One context for the process, moved to the thread that starts: a scheduler made in an
+            // earlier start (such as ReactiveProperty's) still posts to it.
+            Context = Context ?? new HeadlessSynchronizationContext(Thread.CurrentThread);
+            Context.MainThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(Context);
             services = new HeadlessPlatformServices();
             Device.PlatformServices = services;

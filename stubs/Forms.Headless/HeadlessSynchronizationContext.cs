@@ -13,7 +13,7 @@ namespace Forms.Headless
 
         public HeadlessSynchronizationContext(Thread mainThread) => MainThread = mainThread;
 
-        public Thread MainThread { get; }
+        public Thread MainThread { get; internal set; }
 
         public bool IsMainThread => Thread.CurrentThread == MainThread;
 

@@ -5,6 +5,7 @@ using Scalable.Controls;
 using Scalable.Converters;
 using Xamarin.Forms;
 using System;
+using Scalable.Tests.Support;
 using Xunit;
 
 namespace Scalable.Tests
@@ -12,11 +13,11 @@ namespace Scalable.Tests
     /// <summary>The converters that pages feed their commands through, and the temperatures a user reads.</summary>
     public class FormsTests
     {
-        public FormsTests() => Forms.Headless.Headless.Init();
-
         [Fact]
         public void EventsReachTheirCommandsAsTheItemOrArgumentsTheConverterGives()
         {
+            using var scope = AppSession.Scope();
+            Forms.Headless.Headless.Init();
             var tapped = new ReactiveCommand<object>();
             object item = null;
             tapped.Subscribe(x => item = x);
@@ -43,6 +44,8 @@ namespace Scalable.Tests
         [InlineData(TemperatureDisplay.FahrenheitOne, 116, "73°")]
         public void TemperaturesShowInTheChosenUnitAndStep(TemperatureDisplay display, int dt, string text)
         {
+            using var scope = AppSession.Scope();
+            Forms.Headless.Headless.Init();
             var label = new TemperatureStandardLabel { Format = "{0}°", Display = display, Dt = dt };
 
             Assert.Equal(text, label.Text);
@@ -52,6 +55,8 @@ namespace Scalable.Tests
         [Fact]
         public void AnUnknownTemperatureKeepsItsPlaceUnseen()
         {
+            using var scope = AppSession.Scope();
+            Forms.Headless.Headless.Init();
             var label = new TemperatureStandardLabel { Display = TemperatureDisplay.CelciusOne, Dt = 116 };
             label.Dt = null;
 

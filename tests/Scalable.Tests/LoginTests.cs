@@ -21,6 +21,7 @@ namespace Scalable.Tests
         [Fact]
         public void LoggingInThroughTheCloudShowsTheZoneListOfTheBuilding()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start();
 
             var app = AppSession.StartLoggedIn(controller);
@@ -34,6 +35,7 @@ namespace Scalable.Tests
         [Fact]
         public void LoggingInOnTheIntranetFindsTheControllerAndIsKeptForTheNextStart()
         {
+            using var scope = AppSession.Scope();
             var controller = StandIn.Intranet;
             var first = AppSession.Start();
             first.Resolve<UserSetting>().SavePrivacyConsent(true);
@@ -54,6 +56,7 @@ namespace Scalable.Tests
         [Fact]
         public void AWrongPasswordShowsTheErrorAndStaysOnTheLoginPage()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start();
             var first = AppSession.Start();
             first.Resolve<UserSetting>().SavePrivacyConsent(true);
@@ -88,6 +91,7 @@ namespace Scalable.Tests
         [Fact]
         public void TheIntegratorRegistersTheFirstUserWhoCanThenLogIn()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start(s => s["users"].AsArray().Add(JsonNode.Parse(
                 "{\"id\":\"0b8e4c1d-2f3a-4b5c-8d9e-0f1a2b3c4d5e\",\"username\":\"Integrator\",\"password\":\"integrator1\",\"level\":3,\"accesses\":[],\"ownDevices\":[]}")));
             var app = AppSession.StartLoggedIn(controller, "Integrator", "integrator1");
@@ -116,6 +120,7 @@ namespace Scalable.Tests
         [Fact]
         public void LoggingOutReturnsToLoginAndStopsAutoLogin()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start();
             var app = AppSession.StartLoggedIn(controller);
             var zone = (ZoneViewModel)app.WaitForPage<ZonePage>().BindingContext;
@@ -133,6 +138,7 @@ namespace Scalable.Tests
         [Fact]
         public void AControllerThatStopsAnsweringLogsTheUserOutWithOneAlert()
         {
+            using var scope = AppSession.Scope();
             var controller = StandIn.Start();
             var app = AppSession.StartLoggedIn(controller);
             app.WaitForPage<ZonePage>();
@@ -152,6 +158,7 @@ namespace Scalable.Tests
         [Fact]
         public void RefusingConsentAfterAKeptLoginStopsAutoLogin()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start();
             var app = AppSession.StartLoggedIn(controller);
             app.WaitForPage<ZonePage>();
@@ -166,6 +173,7 @@ namespace Scalable.Tests
         [Fact]
         public void DiscoveryKeepsOnlyWellFormedRepliesOfTheControllerModel()
         {
+            using var scope = AppSession.Scope();
             using var responder = new UdpClient(AddressFamily.InterNetwork) { ExclusiveAddressUse = false };
             responder.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             responder.Client.Bind(new IPEndPoint(IPAddress.Parse("127.0.0.4"), 0));

@@ -89,6 +89,7 @@ namespace Scalable.Tests
         [Fact]
         public void TheUnitsScheduleListShowsNoneFirstAndTickingAnotherOrNoneAssignsIt()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start(s => AddSchedule(s, 2, "Holidays"));
             var app = StartOnIntranet(controller);
             var vm = OpenSchedules(app);
@@ -111,6 +112,7 @@ namespace Scalable.Tests
         [Fact]
         public void AScheduleIsCreatedRenamedAndDeletedWithinTheLimitOfRows()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start(s => { for (var id = 2; id <= 31; id++) AddSchedule(s, id, "S" + id); });
             var app = StartOnIntranet(controller);
             var vm = OpenSchedules(app);
@@ -145,6 +147,7 @@ namespace Scalable.Tests
         [Fact]
         public void APatternIsAddedWithEverySettingEditedDeletedAndTheScheduleSwitchedOff()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start();
             var app = StartOnIntranet(controller);
             var select = OpenSchedules(app);
@@ -197,6 +200,7 @@ namespace Scalable.Tests
         [Fact]
         public void APatternsDayAndTimeAreSentInUtcAndReadBackInLocalTime()
         {
+            using var scope = AppSession.Scope();
             var tz = Environment.GetEnvironmentVariable("TZ");
             Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
             TimeZoneInfo.ClearCachedData();
@@ -223,6 +227,7 @@ namespace Scalable.Tests
         [Fact]
         public void ReturnBackIsShownAsSettingWithItsValuesAsReleaseOrAsKeep()
         {
+            using var scope = AppSession.Scope();
             using var controller = StandIn.Start(s => s["masterSchedules"][0]["weeklies"] = JsonNode.Parse((
                 "[{'dayOfSchedule':1,'no':1,'time':'08:00:00','returnBack':6,'returnCoolTemp':120,'returnCoolTime':60,'returnHeatTemp':110,'returnHeatTime':90}," +
                 "{'dayOfSchedule':1,'no':2,'time':'12:00:00','returnBack':1},{'dayOfSchedule':1,'no':3,'time':'18:00:00'}]").Replace('\'', '"')));

@@ -21,6 +21,7 @@ namespace Scalable.Tests
         [Fact]
         public void FirstStartAsksForConsentWhichASecondStartRemembers()
         {
+            using var scope = AppSession.Scope();
             var app = AppSession.Start();
             var privacy = app.WaitForPage<PrivacyProtectionPage>();
             var yes = AppSession.Find<Button>(privacy, b => b.Command == ((PrivacyProtectionViewModel)privacy.BindingContext).PerformYes);
@@ -37,6 +38,7 @@ namespace Scalable.Tests
         [Fact]
         public void RefusingConsentEndsTheProgramAfterItsQuestion()
         {
+            using var scope = AppSession.Scope();
             var app = AppSession.Start();
             var privacy = app.WaitForPage<PrivacyProtectionPage>();
             var no = AppSession.Find<Button>(privacy, b => b.Command == ((PrivacyProtectionViewModel)privacy.BindingContext).PerformNo);
@@ -55,6 +57,7 @@ namespace Scalable.Tests
         [Fact]
         public void TheEulaShowsItsLocalPageAndHandsHttpLinksToTheLauncher()
         {
+            using var scope = AppSession.Scope();
             var app = AppSession.Start();
             var eula = new EulaViewModel(null);
             var source = Assert.IsType<UrlWebViewSource>(eula.LicenseSource);

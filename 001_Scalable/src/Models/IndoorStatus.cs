@@ -62,7 +62,7 @@ namespace Scalable.Models
         {
             isDrive = CreateStatusValue(nameof(IsDrive), false);
             mode = CreateStatusValue(nameof(Mode), RunMode.Auto);
-            modePropriety = CreateStatusValue(nameof(RunModeProprieties), 0);
+            modePropriety = CreateStatusValue(nameof(ModePropriety), 0);
             // All four per-mode set temperatures are created under the SetTemperature name, so a
             // change to any of them is tied to the single SetTemperature property that the current
             // Mode selects.
@@ -839,6 +839,7 @@ namespace Scalable.Models
                     var coolTemperature = statusDto.CoolTemperature.Clamp(coolMinTemperature.Value, coolMaxTemperature.Value).Value;
                     coolSetTemperature.SetCurrent(coolTemperature);
                     coolSetTemperature.SetOperation(coolTemperature);
+                    configDto.CoolTemperature = coolTemperature;
                 }
                 if (configDto.HeatMinValue != null && configDto.HeatMaxValue != null)
                 {
@@ -849,6 +850,7 @@ namespace Scalable.Models
                     var heatTemperature = statusDto.HeatTemperature.Clamp(heatMinTemperature.Value, heatMaxTemperature.Value).Value;
                     heatSetTemperature.SetCurrent(heatTemperature);
                     heatSetTemperature.SetOperation(heatTemperature);
+                    configDto.HeatTemperature = heatTemperature;
                 }
                 if (configDto.DryMinValue != null && configDto.DryMaxValue != null)
                 {
@@ -859,6 +861,7 @@ namespace Scalable.Models
                     var dryTemperature = statusDto.DryTemperature.Clamp(dryMinTemperature.Value, dryMaxTemperature.Value).Value;
                     drySetTemperature.SetCurrent(dryTemperature);
                     drySetTemperature.SetOperation(dryTemperature);
+                    configDto.DryTemperature = dryTemperature;
                 }
                 if (configDto.AutoMinValue != null && configDto.AutoMaxValue != null)
                 {
@@ -869,6 +872,7 @@ namespace Scalable.Models
                     var autoTemperature = statusDto.AutoTemperature.Clamp(autoMinTemperature.Value, autoMaxTemperature.Value).Value;
                     autoSetTemperature.SetCurrent(autoTemperature);
                     autoSetTemperature.SetOperation(autoTemperature);
+                    configDto.AutoTemperature = autoTemperature;
                     // This uses the same cross-clamp as Update: the auto cool point is kept at or
                     // above the heat point, and the heat point is kept at or below the cool point.
                     int minTemperature = Math.Max(statusDto.AutoHeatTemperature.Value, autoMinTemperature.Value);
@@ -879,6 +883,8 @@ namespace Scalable.Models
                     autoCoolSetTemperature.SetOperation(autoCoolTemperature);
                     autoHeatSetTemperature.SetCurrent(autoHeatTemperature);
                     autoHeatSetTemperature.SetOperation(autoHeatTemperature);
+                    configDto.AutoCoolTemperature = autoCoolTemperature;
+                    configDto.AutoHeatTemperature = autoHeatTemperature;
                 }
             }
             // This check runs outside the lock. If no edit is active, the held values are cleared

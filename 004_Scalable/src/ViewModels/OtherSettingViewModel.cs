@@ -126,7 +126,7 @@ namespace Scalable.ViewModels
             PerformSaveSetting.Subscribe(async _ => await navigationService.NavigateAsync("SavePage"));
 
             PerformForcedThermoOffReset = IsEditable.ToAsyncReactiveCommand();
-            PerformForcedThermoOffReset.Subscribe(async _ => await Task.FromResult(0));
+            PerformForcedThermoOffReset.Subscribe(async _ => await touch.SelectedIndoor.Match(indoor => indoor.SendForcedThermoOffReset(), () => Task.FromResult(0)));
 
             HasVentilationMode = touch.ObserveProperty(x => x.SelectedIndoor, true)
                                       .Choose(x => x)

@@ -34,5 +34,16 @@ namespace Scalable.Views
 
 
         }
+
+        /// <summary>
+        /// The back button leaves the page without Done: the edits are dropped through
+        /// AfterBackCommand, then the page is popped as usual.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            if (AfterBackCommand?.CanExecute(null) == true)
+                AfterBackCommand.Execute(null);
+            return base.OnBackButtonPressed();
+        }
     }
 }

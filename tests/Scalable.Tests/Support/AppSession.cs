@@ -32,6 +32,17 @@ namespace Scalable.Tests.Support
         /// <summary>A second start of the app, on the same data folder, as after a restart.</summary>
         public AppSession Restart(TargetIdiom idiom = TargetIdiom.Phone) => Start(DataFolder, idiom);
 
+        /// <summary>
+        /// Starting the app makes the test's thread the app's main thread; disposing this at the
+        /// end of the test gives the runner its own context back (its next step would otherwise
+        /// be posted to a loop that no one pumps).
+        /// </summary>
+        public static IDisposable Scope()
+        {
+            var runner = System.Threading.SynchronizationContext.Current;
+            return System.Reactive.Disposables.Disposable.Create(() => System.Threading.SynchronizationContext.SetSynchronizationContext(runner));
+        }
+
         public static string NewFolder() => Path.Combine(Path.GetTempPath(), "scalable-tests", Guid.NewGuid().ToString("N"));
 
         public T Resolve<T>() => App.Container.Resolve<T>();
