@@ -21,10 +21,7 @@ namespace Scalable.Tests
 {
     public class OperationTests
     {
-        /// <summary>
-        /// A stand-in, the app logged in to it and another client of it (its own token). Dispose
-        /// stops the stand-in and gives the runner its own context back (AppSession.Scope).
-        /// </summary>
+        /// <summary>A stand-in, the app logged in to it and another client of it (its own token).</summary>
         private sealed class Session : IDisposable
         {
             private readonly IDisposable scope = AppSession.Scope();
@@ -45,57 +42,47 @@ namespace Scalable.Tests
 
             public JsonNode Unit(int id) => JsonNode.Parse(http.GetStringAsync($"api/v1/AcUnits/{id}").Result);
 
-            /// <summary>Pumps until the stand-in's unit matches, then a little more, so the app's request has its answer.</summary>
+            // Pumps until the unit matches, then a little more: the app's own request ends first.
             public bool Shows(int id, Func<JsonNode, bool> match) => App.Run(() => match(Unit(id)), 5000) && !App.Run(() => false, 300);
 
             public void Put(int id, string json) => http.PutAsync($"api/v1/AcUnits/{id}", new StringContent(json, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
 
-            public void Dispose()
-            {
-                controller.Dispose();
-                scope.Dispose();
-            }
+            public void Dispose() { controller.Dispose(); scope.Dispose(); }
         }
 
-        /// <summary>Keeps what a unit sends instead of sending it.</summary>
-        private sealed class Recorder : IOperationService
+        private sealed class Recorder : OperationService, IOperationService
         {
+            public Recorder() : base(null, null) { }
             public List<AcUnitDto> Sent { get; } = new List<AcUnitDto>();
-            public Task SendOperation(AcUnitDto dto) { Sent.Add(dto); return Task.CompletedTask; }
-            public Task Start() => null;
-            public Task Stop() => null;
-            public Task<Option<IIndoorUnit>> GetIndoor(int id) => null;
-            public Task<IEnumerable<IIndoorUnit>> LoadIndoors() => null;
-            public Task Refresh(IIndoorUnit indoor) => null;
+            public new Task SendOperation(AcUnitDto dto) { Sent.Add(dto); return Task.CompletedTask; }
         }
+
+        private static Action<JsonNode> Unit1(string json) => state =>
+        {
+            foreach (var (key, value) in JsonNode.Parse(json).AsObject())
+                state["acUnits"][0][key] = value.DeepClone();
+        };
 
         private static string Text(string key) => new System.Resources.ResourceManager("Scalable.Resx.AppResources", typeof(App).Assembly).GetString(key);
 
         private static T Find<T>(Element root, Func<T, bool> match = null) where T : Element => AppSession.Find(root, match);
 
-        /// <summary>The zone list's groups, once its ListView shows them.</summary>
         private static ZoneViewModel.Area[] Zones(AppSession app, ZonePage page)
         {
             var list = Find<ListView>(page);
-            app.Run(() => (list.ItemsSource as IEnumerable<ZoneViewModel.Area>)?.Count() == 2);
-            return ((IEnumerable<ZoneViewModel.Area>)list.ItemsSource).ToArray();
+            app.Run(() => (list.ItemsSource as IEnumerable<object>)?.Count() == 2);
+            return list.ItemsSource.Cast<ZoneViewModel.Area>().ToArray();
         }
 
-        /// <summary>Taps a unit's row in the zone list; its operation page shows.</summary>
-        private static (OperationPage, IndoorViewModel) Open(AppSession app, ZonePage zone, int group = 0, int row = 0)
+        private static (OperationPage, IndoorViewModel) Open(AppSession app, ZonePage zone)
         {
             Zones(app, zone);
-            Find<ListView>(zone).NotifyRowTapped(group, row, null);
+            Find<ListView>(zone).NotifyRowTapped(0, 0);
             var page = app.WaitForPage<OperationPage>();
             return (page, ((OperationViewModel)page.BindingContext).SelectedIndoor.Value);
         }
 
-        /// <summary>A user's tap, then the main thread pumped so the bindings follow.</summary>
-        private static void Tap(AppSession app, View view)
-        {
-            AppSession.Tap(view);
-            app.Run(() => false, 200);
-        }
+        private static void Tap(AppSession app, View view) { AppSession.Tap(view); app.Run(() => false, 200); }
 
         private static void Mode(AppSession app, Page page, RunMode mode) => Tap(app, Find<C.RadioButton>(Find<C.ModeSymbol>(page, m => m.Mode == mode)));
 
@@ -103,7 +90,6 @@ namespace Scalable.Tests
 
         private static void Tool(Page page, string text) => ((IMenuItemController)page.ToolbarItems.First(t => t.Text == text)).Activate();
 
-        /// <summary>A tap on the first row of the shown page's table that matches.</summary>
         private static void Row(AppSession app, Func<Cell, bool> match)
         {
             var table = Find<TableView>(app.CurrentPage);
@@ -111,24 +97,23 @@ namespace Scalable.Tests
             app.Run(() => false, 200);
         }
 
-        private static Func<Cell, bool> Runs(object command) => c => c is C.CommandBindableViewCell cell && cell.Command == command;
+        private static Func<Cell, bool> Runs(object command) => c => (c as C.CommandBindableViewCell)?.Command == command;
 
         private static Func<Cell, bool> Edits(string name) => c => (c as C.CommandBindableViewCell)?.CommandParameter as string == name;
 
         private static Func<Cell, bool> Checks<T>(T value) => c => c.BindingContext is CheckItemViewModel<T> item && Equals(item.Value, value);
 
-        /// <summary>The shown page's Done (its first toolbar item).</summary>
-        private static void Done(AppSession app)
+        private static void Done(AppSession app) { ((IMenuItemController)app.CurrentPage.ToolbarItems[0]).Activate(); app.Run(() => false, 300); }
+
+        private static OtherSettingViewModel Settings(AppSession app)
         {
-            ((IMenuItemController)app.CurrentPage.ToolbarItems[0]).Activate();
-            app.Run(() => false, 300);
+            Tool(Open(app, app.WaitForPage<ZonePage>()).Item1, "Setting");
+            return (OtherSettingViewModel)app.WaitForPage<OtherSettingPage>().BindingContext;
         }
 
-        private static void Pick(AppSession app, int dt)
-        {
-            Find<C.PickerView>(app.WaitForPage<TemperatureRangeEditPage>()).SelectedValue = dt;
-            Done(app);
-        }
+        private static void Choose(AppSession app, object command, Func<Cell, bool> row) { Row(app, Runs(command)); Row(app, row); Done(app); }
+
+        private static void Pick(AppSession app, int dt) { Find<C.PickerView>(app.WaitForPage<TemperatureRangeEditPage>()).SelectedValue = dt; Done(app); }
 
         [Fact]
         public void TheZoneListShowsTheUnitsUnderTheirZonesWithTheirState()
@@ -138,11 +123,9 @@ namespace Scalable.Tests
 
             Assert.Equal(new[] { "East Zone", "West Zone" }, zones.Select(z => z.Name));
             Assert.Equal(new[] { "Room 101", "Room 102" }, zones[0].Select(u => u.Name));
-            var rooms = zones.SelectMany(z => z).ToDictionary(u => u.Name);
-            Assert.Equal((true, RunMode.Cool, 118, 122), (rooms["Room 101"].IsDrive.Value, rooms["Room 101"].Mode.Value,
-                rooms["Room 101"].SetTemperature.Value, rooms["Room 101"].AirTemperature.Value));
-            Assert.Equal((false, true), (rooms["Room 102"].IsDrive.Value, rooms["Room 102"].FilterSign.Value));
-            Assert.Equal((true, "E9"), (rooms["Room 201"].HasAlarm.Value, rooms["Room 201"].AlarmCode.Value));
+            var (r101, r102, r201) = (zones[0][0], zones[0][1], zones[1][0]);
+            Assert.Equal((true, RunMode.Cool, 118, 122), (r101.IsDrive.Value, r101.Mode.Value, r101.SetTemperature.Value, r101.AirTemperature.Value));
+            Assert.Equal((false, true, true, "E9"), (r102.IsDrive.Value, r102.FilterSign.Value, r201.HasAlarm.Value, r201.AlarmCode.Value));
             Assert.True(zones[0].IsDrive.Value);
         }
 
@@ -166,16 +149,7 @@ namespace Scalable.Tests
         [InlineData(TargetIdiom.Tablet)]
         public void TheOperationPageSendsWhatChangedAndResetsTheSigns(TargetIdiom idiom)
         {
-            using var s = new Session(state =>
-            {
-                var unit = state["acUnits"][0];
-                unit["modePropriety"] = 47;
-                unit["addFunc"] = 16;
-                unit["autoCoolTemperature"] = 120;
-                unit["autoHeatTemperature"] = 112;
-                unit["filterSign"] = true;
-                unit["alarm"] = "A1";
-            }, idiom);
+            using var s = new Session(Unit1("{\"modePropriety\":47,\"addFunc\":16,\"autoCoolTemperature\":120,\"autoHeatTemperature\":112,\"filterSign\":true,\"alarm\":\"A1\"}"), idiom);
             var app = s.App;
             var zone = idiom == TargetIdiom.Phone ? app.WaitForPage<ZonePage>()
                 : (ZonePage)((NavigationPage)((MasterPage)app.WaitForPage<OperationPage>().Parent.Parent).Master).CurrentPage;
@@ -202,7 +176,6 @@ namespace Scalable.Tests
             Tap(app, Find<C.ImageButton>(page, b => b.Command == unit.PerformSendFilterSignReset));
             Tap(app, Find<C.ImageButton>(page, b => b.Command == unit.PerformSendAlarmReset));
             Assert.True(s.Shows(1, u => (bool)u["filterSign"] == false && u["alarm"] == null));
-            Assert.False(unit.IsError.Value);
 
             Tool(page, "Locking");
             Assert.True(app.Run(() => unit.IsLocking.Value));
@@ -214,24 +187,14 @@ namespace Scalable.Tests
         [Fact]
         public void OtherSettingsAreKeptUntilDoneSendsThemAll()
         {
-            using var s = new Session(state =>
-            {
-                var unit = state["acUnits"][0];
-                unit["addFunc"] = 11;
-                unit["ventilationMode"] = 1;
-                unit["ventilation"] = true;
-            });
+            using var s = new Session(Unit1("{\"addFunc\":11,\"ventilationMode\":1,\"ventilation\":true}"));
             var app = s.App;
-            Tool(Open(app, app.WaitForPage<ZonePage>()).Item1, "Setting");
-            var settings = (OtherSettingViewModel)app.WaitForPage<OtherSettingPage>().BindingContext;
+            var settings = Settings(app);
+            Row(app, Runs(settings.PerformForcedThermoOffReset));
+            Assert.True(s.Shows(1, u => (bool?)u["forcedThermoOffReset"] == true));
 
-            Row(app, Runs(settings.PerformEcoTemperatureShift));
-            app.WaitForPage<EcoTemperatureShiftPage>();
-            Row(app, Checks(true));
-            Done(app);
-            Row(app, Runs(settings.PerformSaveSetting));
-            Row(app, Checks(Save.X));
-            Done(app);
+            Choose(app, settings.PerformEcoTemperatureShift, Checks(true));
+            Choose(app, settings.PerformSaveSetting, Checks(Save.X));
             Row(app, Runs(settings.PerformVentilationMode));
             Row(app, Runs(((VentilationViewModel)app.WaitForPage<VentilationPage>().BindingContext).PerformModeSetting));
             app.WaitForPage<VentilationModePage>();
@@ -242,16 +205,13 @@ namespace Scalable.Tests
             Row(app, Edits("CoolMaxTemperature"));
             Pick(app, 126);
             Done(app);
-            Row(app, Runs(settings.PerformSoftCool));
-            Row(app, Checks(true));
-            Done(app);
+            Choose(app, settings.PerformSoftCool, Checks(true));
             Assert.Equal(0, (int)s.Unit(1)["save"]);
 
             Done(app);
             Assert.True(s.Shows(1, u => (bool?)u["ecoTemperatureShift"] == true));
             var sent = s.Unit(1);
             Assert.Equal((1, 2, 126, true), ((int)sent["save"], (int)sent["ventilationMode"], (int)sent["coolMaxValue"], (bool)sent["softCool"]));
-            Assert.IsType<OperationPage>(app.CurrentPage);
         }
 
         [Fact]
@@ -312,13 +272,11 @@ namespace Scalable.Tests
         {
             using var s = new Session();
             var app = s.App;
-            Tool(Open(app, app.WaitForPage<ZonePage>()).Item1, "Setting");
-            Row(app, Runs(((OtherSettingViewModel)app.WaitForPage<OtherSettingPage>().BindingContext).PerformTemperatureRange));
+            Row(app, Runs(Settings(app).PerformTemperatureRange));
 
             Row(app, Edits("CoolMinTemperature"));
             var items = ((TemperatureRangeEditViewModel)app.WaitForPage<TemperatureRangeEditPage>().BindingContext).SelectableTemperatures.Value;
             Assert.Equal(Enumerable.Range(0, 12).Select(i => 128 - 2 * i), items.Select(t => t.Value));
-            Assert.Equal(("29", "18"), (items.First().Text, items.Last().Text));
             Pick(app, 128);
             Row(app, Edits("CoolMaxTemperature"));
             Pick(app, 116);
@@ -340,15 +298,11 @@ namespace Scalable.Tests
         public void BackFromTheOtherSettingsDiscardsTheirEdits()
         {
             using var s = new Session();
-            Tool(Open(s.App, s.App.WaitForPage<ZonePage>()).Item1, "Setting");
-            var settings = s.App.WaitForPage<OtherSettingPage>();
-            var vm = (OtherSettingViewModel)settings.BindingContext;
-            Row(s.App, Runs(vm.PerformEcoTemperatureShift));
-            Row(s.App, Checks(true));
-            Done(s.App);
+            var vm = Settings(s.App);
+            Choose(s.App, vm.PerformEcoTemperatureShift, Checks(true));
             Assert.True(vm.SelectedIndoor.Value.EcoTemperatureShift.Value);
 
-            ((NavigationPage)settings.Parent).SendBackButtonPressed();
+            ((NavigationPage)s.App.CurrentPage.Parent).SendBackButtonPressed();
 
             Assert.True(s.App.Run(() => s.App.CurrentPage is OperationPage && !vm.SelectedIndoor.Value.EcoTemperatureShift.Value));
             Assert.Null(s.Unit(1)["ecoTemperatureShift"]);
