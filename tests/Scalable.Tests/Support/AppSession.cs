@@ -21,7 +21,7 @@ namespace Scalable.Tests.Support
 
         public string DataFolder { get; private set; }
 
-        public static AppSession Start(string dataFolder = null, TargetIdiom idiom = TargetIdiom.Phone, Action<AppSession> beforeStart = null)
+        public static AppSession Start(string dataFolder = null, TargetIdiom idiom = TargetIdiom.Phone)
         {
             var session = new AppSession { DataFolder = dataFolder ?? NewFolder() };
             session.App = Program.Start(session.DataFolder, idiom);
