@@ -29,20 +29,20 @@ namespace Scalable.Tests
         }
 
         /// <summary>Started again after a login on the intranet: schedules are edited only there.</summary>
-        private static AppSession StartOnIntranet(Controller.Running controller)
+        private static AppSession StartOnIntranet(Controller.Running controller, TargetIdiom idiom = TargetIdiom.Phone)
         {
             var first = AppSession.Start();
             first.Resolve<UserSetting>().SavePrivacyConsent(true);
             first.Await(first.Resolve<UserAccount>().LoginNew(NetworkArea.Intranet, new Destination(controller.BaseUri), "admin001", "adminpass1"));
-            var app = first.Restart();
-            app.WaitForPage<ZonePage>();
+            var app = first.Restart(idiom);
+            app.Run(() => app.CurrentPage is ZonePage || app.CurrentPage is OperationPage);
             return app;
         }
 
-        /// <summary>Taps Room 101 on the zone list (if shown), then the operation page's "Schedule".</summary>
+        /// <summary>Taps Room 101 on the zone list (beside the operation page on a tablet), then the operation page's "Schedule".</summary>
         private static ScheduleSelectViewModel OpenSchedules(AppSession app)
         {
-            if (app.CurrentPage is ZonePage zone)
+            if ((app.CurrentPage as ZonePage ?? ((app.CurrentPage.Parent?.Parent as MasterPage)?.Master as NavigationPage)?.CurrentPage) is ZonePage zone)
             {
                 app.Run(() => ((ZoneViewModel)zone.BindingContext).Items.Value?.Count() == 2);
                 AppSession.Find<ListView>(zone).NotifyRowTapped(0, 0, null);
@@ -173,6 +173,9 @@ namespace Scalable.Tests
             Open(app, s.PerformVentilationSetting); var v = Vm<PatternVentilationViewModel>(app);
             Open(app, v.PerformModeSetting); Pick(app, PatternVentilationMode.HeatExchange); Done(app);
             Open(app, v.PerformOnOffSetting); Pick(app, PatternVentilationRunStop.On); Done(app); Done(app);
+            Assert.Equal(new[] { "On", "Heat", "Prohibited", "Setting", "50", "Heat exchange" },
+                new ICommand[] { s.PerformOnOffSetting, s.PerformModeSetting, s.PerformInhibitSetting, s.PerformReturnBackSetting, s.PerformSaveSetting, s.PerformVentilationSetting }
+                    .Select(c => ((Label)((StackLayout)Rows(app).OfType<C.CommandBindableViewCell>().First(b => b.Command == c).View).Children[1]).Text));
             Done(app);
 
             Assert.True(app.Run(() => Weeklies().Count == 3));
@@ -195,6 +198,28 @@ namespace Scalable.Tests
             app.WaitForPage<PatternViewForPhonePage>();
             AppSession.Find<Switch>(page).IsToggled = false;
             Assert.True(app.Run(() => (bool?)Get(controller, "ScheduleAssigns/1")["masterScheduleEnable"] == false));
+        }
+
+        [Fact]
+        public void OnATabletThePatternListAddsBesideTheChartAndItsDoneReturnsToTheScheduleList()
+        {
+            using var scope = AppSession.Scope();
+            using var controller = StandIn.Start();
+            var app = StartOnIntranet(controller, TargetIdiom.Tablet);
+            var select = OpenSchedules(app);
+            select.PerformView.Execute(select.Items[1]);
+            app.WaitForPage<PatternViewPage>();
+            var list = (PatternListPage)((NavigationPage)((PatternMasterPage)app.App.MainPage.Navigation.ModalStack.Single()).Master).CurrentPage;
+            var vm = (PatternListViewModel)list.BindingContext;
+            Assert.True(app.Run(() => vm.Items[1].Count == 3));
+
+            vm.Items[1][2].PerformAdd.Execute(vm.Items[1][2]);
+            var s = (PatternSettingViewModel)app.WaitForPage<PatternSettingPage>().BindingContext;
+            Open(app, s.PerformOnOffSetting); Pick(app, PatternRunStop.On); Done(app); Done(app);
+            Assert.True(app.Run(() => Get(controller, "MasterSchedules")[0]["weeklies"].AsArray().Count == 3 && vm.Items[1].Count == 4));
+
+            ((IMenuItemController)list.ToolbarItems.Single()).Activate();
+            Assert.True(app.Run(() => app.App.MainPage.Navigation.ModalStack.Count == 0 && app.CurrentPage is ScheduleSelectForAndroidPage));
         }
 
         [Fact]

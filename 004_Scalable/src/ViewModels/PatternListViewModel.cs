@@ -132,7 +132,9 @@ namespace Scalable.ViewModels
         public ReactiveProperty<IScheduleAssignable> SelectedSchedule { get; set; }
         public ObservableCollection<PatternCollection> Items { get; private set; }
 
-        public AsyncReactiveCommand PerformBack { get; set; }
+        // Set by PatternMasterPage after the list page is bound, so the change is announced.
+        AsyncReactiveCommand performBack;
+        public AsyncReactiveCommand PerformBack { get { return performBack; } set { SetProperty(ref performBack, value); } }
         public AsyncReactiveCommand<ScheduleViewModel> PerformAdd { get; set; }
         public AsyncReactiveCommand<ScheduleViewModel> PerformEdit { get; set; }
 
