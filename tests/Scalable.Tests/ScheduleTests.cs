@@ -35,7 +35,10 @@ namespace Scalable.Tests
             first.Resolve<UserSetting>().SavePrivacyConsent(true);
             first.Await(first.Resolve<UserAccount>().LoginNew(NetworkArea.Intranet, new Destination(controller.BaseUri), "admin001", "adminpass1"));
             var app = first.Restart(idiom);
-            app.Run(() => app.CurrentPage is ZonePage || app.CurrentPage is OperationPage);
+            if (idiom == TargetIdiom.Phone)
+                app.WaitForPage<ZonePage>();
+            else
+                app.WaitForPage<OperationPage>();
             return app;
         }
 
