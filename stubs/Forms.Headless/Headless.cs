@@ -26,7 +26,7 @@ namespace Forms.Headless
         public static bool QuitRequested { get; internal set; }
 
         // Makes the calling thread the main thread and sets Xamarin.Forms up on it. A second call is a
-        // new start: what was kept, queued answers and running timers go.
+        // new start: what was kept, queued answers, work queued for the main thread and running timers go.
         public static void Init(TargetIdiom idiom = TargetIdiom.Phone)
         {
             services?.StopTimers();
@@ -34,6 +34,7 @@ namespace Forms.Headless
             // earlier start (such as ReactiveProperty's) still posts to it.
             Context = Context ?? new HeadlessSynchronizationContext(Thread.CurrentThread);
             Context.MainThread = Thread.CurrentThread;
+            Context.Clear();
             SynchronizationContext.SetSynchronizationContext(Context);
             services = new HeadlessPlatformServices();
             Device.PlatformServices = services;

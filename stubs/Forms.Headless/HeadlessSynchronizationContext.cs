@@ -64,6 +64,13 @@ namespace Forms.Headless
             }
         }
 
+        // Drops what is queued.
+        internal void Clear()
+        {
+            lock (queue)
+                queue.Clear();
+        }
+
         // Waits until work is posted or the time has passed.
         internal void Wait(TimeSpan timeout) => posted.WaitOne(timeout);
     }

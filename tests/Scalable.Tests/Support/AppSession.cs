@@ -17,16 +17,29 @@ namespace Scalable.Tests.Support
     /// </summary>
     public sealed class AppSession
     {
+        static AppSession current;
+
         public App App { get; private set; }
 
         public string DataFolder { get; private set; }
 
         public static AppSession Start(string dataFolder = null, TargetIdiom idiom = TargetIdiom.Phone)
         {
-            var session = new AppSession { DataFolder = dataFolder ?? NewFolder() };
+            current?.Retire();
+            var session = current = new AppSession { DataFolder = dataFolder ?? NewFolder() };
             session.App = Program.Start(session.DataFolder, idiom);
             session.Run(() => false, 300);
             return session;
+        }
+
+        /// <summary>
+        /// The app of the start before stops its live updates and no longer turns connection
+        /// errors into alerts and logouts, so it cannot act on the app started after it.
+        /// </summary>
+        void Retire()
+        {
+            Resolve<Scalable.ConnectionError>().Dispose();
+            _ = Resolve<Scalable.Services.IOperationService>().Stop();
         }
 
         /// <summary>A second start of the app, on the same data folder, as after a restart.</summary>
