@@ -324,8 +324,8 @@ namespace Scalable.Extensions
     public static class ObservableCollectionExtension
     {
         /// <summary>
-        /// Reorders in place with Move so bound views see moves instead of a reset. IndexOf finds
-        /// the first equal item, so duplicate values may be placed by the wrong instance.
+        /// Reorders in place with Move so bound views see moves instead of a reset. Equal items
+        /// are searched from the current position onward, so placed items are not moved again.
         /// </summary>
         public static void Sort<T>
             (
@@ -338,7 +338,9 @@ namespace Scalable.Extensions
 
             for (int i = 0; i < lst.Count; i++)
             {
-                collection.Move(collection.IndexOf(lst[i]), i);
+                var j = i;
+                while (!EqualityComparer<T>.Default.Equals(collection[j], lst[i])) j++;
+                collection.Move(j, i);
             }
         }
     }
