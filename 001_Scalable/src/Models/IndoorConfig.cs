@@ -396,9 +396,9 @@ namespace Scalable.Models
                     this.multiTenant.SetCurrent(status.MultiTenant.Value);
                 }
 
-                // Once no edit is in progress, the device state replaces pending edits. The force
-                // argument has no effect here.
-                if (!this.IsAccepting)
+                // Once no edit is in progress, or when force is true, the device state replaces
+                // pending edits.
+                if (force || !this.IsAccepting)
                 {
                     this.ClearOperation();
                 }
@@ -410,8 +410,7 @@ namespace Scalable.Models
         /// </summary>
         private void ClearOperation()
         {
-            // MultiTenant and AddFunc are not in this list, so their pending operations are never
-            // cleared here.
+            // AddFunc is not in this list, so its pending operation is never cleared here.
             this.ecoTemperatureShift.ClearOperation();
             this.save.ClearOperation();
             this.ventilationMode.ClearOperation();
@@ -425,6 +424,7 @@ namespace Scalable.Models
             this.dryMaxTemperature.ClearOperation();
             this.autoMinTemperature.ClearOperation();
             this.autoMaxTemperature.ClearOperation();
+            this.multiTenant.ClearOperation();
         }
 
         private void BeginAcception()
@@ -453,9 +453,17 @@ namespace Scalable.Models
                 }
                 else
                 {
-                    // The timer callback calls ClearOperation outside the lock, so it can overlap
-                    // with Update.
-                    this.keepTimer = Observable.Timer(keepTime).Subscribe(_ => this.ClearOperation());
+                    // The timer callback takes the lock and skips the clear if a new edit has begun.
+                    this.keepTimer = Observable.Timer(keepTime).Subscribe(_ =>
+                    {
+                        lock (this.syncObject)
+                        {
+                            if (!this.IsAccepting)
+                            {
+                                this.ClearOperation();
+                            }
+                        }
+                    });
                 }
             }
         }
