@@ -142,6 +142,7 @@ namespace Scalable.Models
                 status.ResetChangeFlag();
             }
             config.EndAcception(default(TimeSpan));
+            config.ResetChangeFlag();
         }
     }
 }
