@@ -328,8 +328,9 @@ namespace Scalable.Models
         }
 
         /// <summary>
-        /// With no target the whole setting is None. A cool or heat temperature is expected to come
-        /// with its time; a missing time throws at .Value.
+        /// With no target the whole setting is None; otherwise only the sides the target names are
+        /// kept. A cool or heat temperature is expected to come with its time; a missing time
+        /// throws at .Value.
         /// </summary>
         private Option<ReturnBackSetting> CreateReturnBackSetting(WeeklyMasterScheduleDto dto)
         {
@@ -338,8 +339,8 @@ namespace Scalable.Models
                 return Option.None;
             }
 
-            Option<ReturnBackControl> cool = dto.ReturnCoolTemp.HasValue ? Option.Some(new ReturnBackControl(dto.ReturnCoolTemp.Value, dto.ReturnCoolTime.Value)) : Option.None;
-            Option<ReturnBackControl> heat = dto.ReturnHeatTemp.HasValue ? Option.Some(new ReturnBackControl(dto.ReturnHeatTemp.Value, dto.ReturnHeatTime.Value)) : Option.None;
+            Option<ReturnBackControl> cool = dto.ReturnBack.Value.HasFlag(Scalable.ReturnBack.Cool) && dto.ReturnCoolTemp.HasValue ? Option.Some(new ReturnBackControl(dto.ReturnCoolTemp.Value, dto.ReturnCoolTime.Value)) : Option.None;
+            Option<ReturnBackControl> heat = dto.ReturnBack.Value.HasFlag(Scalable.ReturnBack.Heat) && dto.ReturnHeatTemp.HasValue ? Option.Some(new ReturnBackControl(dto.ReturnHeatTemp.Value, dto.ReturnHeatTime.Value)) : Option.None;
 
             return Option.Some(new ReturnBackSetting(cool, heat));
         }
