@@ -292,7 +292,7 @@ namespace Scalable
 
         public static implicit operator Result<TPass, TFail>(Result<TPass, Unit> r)
         {
-            return new Result<TPass, TFail>(r.pass, Option.None);
+            return new Result<TPass, TFail>(r.pass, r.IsFail ? Option.Some(default(TFail)) : Option<TFail>.None);
         }
 
         public static implicit operator Result<TPass, TFail>(Result<PlaceHolder, TFail> r)
@@ -302,11 +302,13 @@ namespace Scalable
 
         public static implicit operator Result<TPass, TFail>(Result<Unit, TFail> r)
         {
-            return new Result<TPass, TFail>(Option.None, r.fail);
+            return new Result<TPass, TFail>(r.IsPass ? Option.Some(default(TPass)) : Option<TPass>.None, r.fail);
         }
 
         public static bool operator ==(Result<TPass, TFail> a, Result<TPass, TFail> b)
         {
+            if (object.ReferenceEquals(a, b)) return true;
+            if (object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null)) return false;
             return a.Equals(b);
         }
 
