@@ -121,7 +121,7 @@ namespace Scalable
         public static bool CheckValidPassword(string password)
         {
             // A null password throws.
-            return password.Length >= MinimumUsername() && new Regex(RegexPattern).IsMatch(password);
+            return password.Length >= MinimumPassword() && new Regex(RegexPattern).IsMatch(password);
         }
 
         public static int MaximumUsername()
