@@ -86,8 +86,14 @@ namespace Scalable.Drivers
             {
                 // Sets the timeout on the shared client, so it affects every later request as
                 // well. HttpClient throws if Timeout is changed after its first request has been
-                // sent.
-                Client.Timeout = TimeSpan.FromSeconds(180);
+                // sent, in which case the client's current timeout is kept.
+                try
+                {
+                    Client.Timeout = TimeSpan.FromSeconds(180);
+                }
+                catch (InvalidOperationException)
+                {
+                }
 
                 var response = await Client.GetAsync(UpdateServer + "/packages/latest.aspx?type=controller");
 
