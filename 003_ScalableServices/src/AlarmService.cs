@@ -139,9 +139,8 @@ namespace Scalable.Services
         {
             MailListDto send = mail.AsSendDto();
             await this.rest.PutAsync($"MailLists/{mail.Id}", send);
-            // The cached entry wins over the edited one when the id is already present, so the
-            // cache can keep old values.
-            return this.addressCache.AddOrUpdate(mail.Id, mail, (key, a) => a);
+            // The edited entry replaces any cached one with the same id.
+            return this.addressCache.AddOrUpdate(mail.Id, mail, (key, a) => mail);
         }
         /// <summary>
         /// メール送信リストを更新する
