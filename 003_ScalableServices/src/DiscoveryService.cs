@@ -43,9 +43,10 @@ namespace Scalable.Services
                     .ToArray();
                 break;
             }
-            // The MAC is joined from all 14 bytes of the block, not only its first 6; for example
-            // 00:1a:... continues into the IP and netmask bytes.
+            // The MAC is joined from the first 6 bytes of the block; the IP and netmask bytes
+            // follow it.
             this.PhysicalAddress = source
+                .Take(Constants.PhysicalAddressLength)
                 .Select(b => b.ToString("x2"))
                 .Aggregate((x, y) => $"{x}:{y}");
             this.UnicastAddress = $"{source[6]}.{source[7]}.{source[8]}.{source[9]}";
