@@ -72,7 +72,7 @@ namespace Scalable.Services
 		{
 			var dto = info.AsSendDto();
 			await client.PutAsync($"Users/{info.Id}", dto);
-			return userInfoCache.AddOrUpdate(info.Id, info, (key, a) => a);			
+			return userInfoCache.AddOrUpdate(info.Id, info, (key, a) => info);			
 		}
 
 		public void ClearUserCache()
