@@ -48,14 +48,14 @@ namespace Scalable.Behaviors
             // 5, pasting "abcdef" into "abc" keeps "abc".
             if (MaxLength != 0 && val.Length > MaxLength)
             {
-                val = e.OldTextValue;
+                val = e.OldTextValue ?? string.Empty;
             }
 
             if (!string.IsNullOrEmpty(ProhibitedCharacters))
             {
                 // Each listed character is escaped into one character class and removed wherever
                 // it appears.
-                var regexProhibitedCharacters = $"[{Regex.Escape(ProhibitedCharacters)}]";
+                var regexProhibitedCharacters = $"[{Regex.Escape(ProhibitedCharacters).Replace("-", "\\-").Replace("]", "\\]")}]";
                 val = Regex.Replace(val, regexProhibitedCharacters, "");
             }
 
