@@ -46,7 +46,7 @@ namespace Scalable.Controls
         /// </summary>
         public RunMode SelectedMode
         {
-            get { return (RunMode)GetValue(SelectedModeProperty); }
+            get { return ((RunMode?)GetValue(SelectedModeProperty)).GetValueOrDefault(); }
             set { SetValue(SelectedModeProperty, value); }
         }
 
