@@ -57,6 +57,8 @@ namespace Scalable.Controls
                  var panel = (OperationMenuContainer)bindable;
                  var content = newValue as View;
                  panel.left.Content = content;
+                 if (content == null)
+                     return;
                  EventHandler sizeChanged = null;
                  sizeChanged = async (a, _) =>
                   {
@@ -87,6 +89,8 @@ namespace Scalable.Controls
                 var panel = (OperationMenuContainer)bindable;
                 var content = newValue as View;
                 panel.top.Content = content;
+                if (content == null)
+                    return;
                 EventHandler sizeChanged = null;
                 sizeChanged = async (a, _) =>
                 {
@@ -113,6 +117,8 @@ namespace Scalable.Controls
                 var panel = (OperationMenuContainer)bindable;
                 var content = newValue as View;
                 panel.main.Content = content;
+                if (content == null)
+                    return;
                 EventHandler sizeChanged = null;
                 sizeChanged = async (a, _) =>
                 {
