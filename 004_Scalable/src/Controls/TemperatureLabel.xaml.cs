@@ -158,7 +158,7 @@ namespace Scalable.Controls {
         // the icons, so they keep whatever this callback last decided.
         label.UnitLabel.IsVisible = (bool) newValue && label.Value.HasValue;
         label.DualIcon.IsVisible = (bool) newValue && label.Value.HasValue;
-        label.SoftIcon.IsVisible = (bool) newValue && label.Value.HasValue;
+        label.SoftIcon.IsVisible = (bool) newValue && label.Value.HasValue && label.IsSoft;
       }
     );
 
@@ -230,8 +230,8 @@ namespace Scalable.Controls {
 
     private static void OnSoftChanged(BindableObject bindable, bool oldValue, bool newValue) {
       TemperatureLabel label = (TemperatureLabel)bindable;
-      // Only re-evaluated when IsSoft changes; toggling IsSelected applies its own rule to this
-      // icon and does not consult IsSoft.
+      // Re-evaluated when IsSoft changes; toggling IsSelected applies its own rule to this icon,
+      // which also consults IsSoft.
       label.SoftIcon.IsVisible = label.IsSelected == true && newValue == true;
     }
     #endregion
@@ -281,11 +281,11 @@ namespace Scalable.Controls {
         // integer part is -3 and the fraction -0.5.
         var integer = Math.Truncate(temperature);
         var fraction = temperature - integer;
-        label.IntegerLabel.Text = integer.ToString();
+        label.IntegerLabel.Text = (temperature < 0 && integer == 0 ? "-" : "") + integer.ToString();
         // "#.0" leaves no digit before the point, so a fraction of 0.5 shows as ".5"; a zero
-        // fraction shows as ".0". A negative temperature gives a negative fraction, shown as
-        // "-.5".
-        label.DecimalLabel.Text = fraction.ToString("#.0");
+        // fraction shows as ".0". A negative temperature gives a negative fraction; its absolute
+        // value is shown, so the minus sign appears only on the integer part, as "-0" for -0.5.
+        label.DecimalLabel.Text = Math.Abs(fraction).ToString("#.0");
         // The unit shows only while selected and only when there is a value, matching the rule in
         // the IsSelected callback.
         label.UnitLabel.IsVisible = label.IsSelected;
