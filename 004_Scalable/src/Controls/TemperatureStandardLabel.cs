@@ -92,6 +92,7 @@ namespace Scalable.Controls
                 else
                 {
                     label.Text = label.NullText;
+                    label.Opacity = 1;
                 }
             }
         }
