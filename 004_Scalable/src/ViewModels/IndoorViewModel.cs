@@ -286,11 +286,16 @@ namespace Scalable.ViewModels
                 if (Mode.Value.IsSelectable(ModePropriety.Value))
                 {
                     // CanSend stays false while the send is awaited, so bindings can disable the
-                    // send UI. If SendOperation throws, the next line never runs and CanSend stays
-                    // false.
+                    // send UI. It is set back to true even if SendOperation throws.
                     CanSend = false;
-                    await baseData.SendOperation();
-                    CanSend = true;
+                    try
+                    {
+                        await baseData.SendOperation();
+                    }
+                    finally
+                    {
+                        CanSend = true;
+                    }
                 }
                 else
                 {
@@ -318,7 +323,14 @@ namespace Scalable.ViewModels
                     }
                     else
                     {
-                        await SendOperation();
+                        try
+                        {
+                            await SendOperation();
+                        }
+                        catch (Exception)
+                        {
+                            // A failed toggle is dropped so it does not end the app on this thread.
+                        }
                     }
                 });
 
@@ -464,13 +476,19 @@ namespace Scalable.ViewModels
         public ReactiveCommand PerformSendAlarmReset { get; }
 
         /// <summary>
-        /// IsBusy stays true if the refresh throws.
+        /// IsBusy is cleared even if the refresh throws.
         /// </summary>
         public async Task Refresh()
         {
             IsBusy.Value = true;
-            await baseData.Refresh();
-            IsBusy.Value = false;
+            try
+            {
+                await baseData.Refresh();
+            }
+            finally
+            {
+                IsBusy.Value = false;
+            }
         }
 
         public async Task SendOperation()
