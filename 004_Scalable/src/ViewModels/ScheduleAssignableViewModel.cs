@@ -55,14 +55,14 @@ namespace Scalable.ViewModels
                                                 var pb = pattern[1];
                                                 PatternElement pint;
                                                 // On entries and a leading Off become zero-width
-                                                // marks (start equals end); only an Off that follows
-                                                // an Off span gets a bar to the next entry, e.g. Off
-                                                // at 8:00 then On at 9:30 gives 8.0 to 9.5.
+                                                // marks (start equals end); any later Off gets a bar
+                                                // to the next entry, e.g. On at 7:00, Off
+                                                // at 8:00, then On at 9:30 gives 8.0 to 9.5.
                                                 if (pf.OnOff == PatternRunStop.On || (flag && pf.OnOff == PatternRunStop.Off))
                                                 {
                                                     //見る場所に影響するのでOnは塗り潰し
                                                     pint = new PatternElement(pf.DayOfSchedule, pf.Time.TotalHours, pf.Time.TotalHours, pf.Mode);
-                                                    flag = true;
+                                                    flag = false;
                                                 }
                                                 else
                                                 {
