@@ -52,7 +52,7 @@ namespace Scalable.ViewModels
             this.Items = bms.ObserveProperty(x => x.Indoors)
                             .Select(xs => xs.Select(x => new AccessAreaViewModel(x)))
                             .Select(xs => xs.GroupBy(x => x.Area))
-                            .Select(xs => xs.Select(x => new Area(x.Key, x, Accesses.Value)).ToArray().AsEnumerable())
+                            .Select(xs => xs.Select(x => new Area(x.Key, x, Accesses.Value ?? Enumerable.Empty<UserAccess>())).ToArray().AsEnumerable())
                             .ToReactiveProperty().AddTo(CompositeDisposable);
 
             var canSave = new ReactiveProperty<bool>(false);
