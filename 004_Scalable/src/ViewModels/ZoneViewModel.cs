@@ -284,22 +284,31 @@ namespace Scalable.ViewModels
                     else
                     {
                         touch.IsOperationSending = true;
-                        // Captured once so every unit gets the same target state even though each
-                        // assignment below raises IsDrive events that recompute the area value.
-                        var isDrive = IsDrive.Value;
-                        foreach (var indoor in Items)
+                        try
                         {
-                            // Units that cannot be changed are skipped, so the area can still show
-                            // mixed states afterwards.
-                            if (indoor.DriveChangeable.Value)
+                            // Captured once so every unit gets the same target state even though each
+                            // assignment below raises IsDrive events that recompute the area value.
+                            var isDrive = IsDrive.Value;
+                            foreach (var indoor in Items)
                             {
-                                indoor.IsDrive.Value = isDrive;
-                                await indoor.SendOperation();
+                                // Units that cannot be changed are skipped, so the area can still show
+                                // mixed states afterwards.
+                                if (indoor.DriveChangeable.Value)
+                                {
+                                    indoor.IsDrive.Value = isDrive;
+                                    await indoor.SendOperation();
+                                }
                             }
                         }
-                        // Reset only on the normal path; if SendOperation throws, the flag stays
-                        // set.
-                        touch.IsOperationSending = false;
+                        catch (Exception)
+                        {
+                            // Nothing awaits this handler, so a failed send ends the run here.
+                        }
+                        finally
+                        {
+                            // Reset on every path so later sends and settings are not blocked.
+                            touch.IsOperationSending = false;
+                        }
                     }
                 });
             }
