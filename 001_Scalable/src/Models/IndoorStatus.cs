@@ -762,7 +762,13 @@ namespace Scalable.Models
                 keepTimer = Observable.Timer(keepTime)
                                       .Subscribe(_ =>
                                       {
-                                          ClearOperation();
+                                          lock (syncObject)
+                                          {
+                                              if (IsAccepting == false)
+                                              {
+                                                  ClearOperation();
+                                              }
+                                          }
                                       });
             }
         }
@@ -783,7 +789,13 @@ namespace Scalable.Models
                 keepTimer = Observable.Timer(keepTime)
                                       .Subscribe(_ =>
                                       {
-                                          ClearOperation();
+                                          lock (syncObject)
+                                          {
+                                              if (IsAccepting == false)
+                                              {
+                                                  ClearOperation();
+                                              }
+                                          }
                                       });
             }
         }
@@ -906,7 +918,13 @@ namespace Scalable.Models
                 keepTimer = Observable.Timer(keepTime)
                                       .Subscribe(_ =>
                                       {
-                                          ClearOperation();     // 操作保持時間が過ぎたら、操作を終了する
+                                          lock (syncObject)
+                                          {
+                                              if (IsAccepting == false)
+                                              {
+                                                  ClearOperation();     // 操作保持時間が過ぎたら、操作を終了する
+                                              }
+                                          }
                                       });
             }
         }
