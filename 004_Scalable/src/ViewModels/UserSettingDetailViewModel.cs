@@ -60,8 +60,8 @@ namespace Scalable.ViewModels
             this.account = account;
             this.bms = bms;
 
-            // Choose drops the empty option, so the property keeps its last selected user and
-            // never holds null.
+            // Choose drops the empty option, so the property keeps its last selected user; it
+            // holds null only until a user is selected.
             this.SelectedUserInfo =
                     touch
                     .ObserveProperty(x => x.SelectedUserInfo)
@@ -117,7 +117,7 @@ namespace Scalable.ViewModels
 
                     foreach (var indoor in this.bms.Indoors)
                     {
-                        if (this.Accesses.Value
+                        if ((this.Accesses.Value ?? Enumerable.Empty<UserAccess>())
                         .Where(x => x.Id == indoor.Id)
                         .FirstOrDefault()?.Allow ?? false)
                         {
