@@ -64,6 +64,9 @@ namespace Scalable.Tests
             var app = first.Restart();
             var login = app.WaitForPage<LoginPage>();
             var vm = (LoginViewModel)login.BindingContext;
+            var password = AppSession.Find<Xamarin.Forms.Entry>(login, e => e.IsPassword);
+            password.Text = new string('a', UserInfo.MaximumPassword() + 1);
+            Assert.Equal("", password.Text);
             vm.Password.Value = "";
             Assert.False(vm.LoginCommand.CanExecute());
 

@@ -306,6 +306,16 @@ namespace Scalable.Tests
 
             Assert.True(s.App.Run(() => s.App.CurrentPage is OperationPage && !vm.SelectedIndoor.Value.EcoTemperatureShift.Value));
             Assert.Null(s.Unit(1)["ecoTemperatureShift"]);
+
+            Tool(s.App.CurrentPage, "Setting");
+            vm = (OtherSettingViewModel)s.App.WaitForPage<OtherSettingPage>().BindingContext;
+            Row(s.App, Runs(vm.PerformTemperatureRange));
+            Row(s.App, Edits("CoolMaxTemperature"));
+            Pick(s.App, 126);
+            Done(s.App);
+            Done(s.App);
+            Assert.True(s.Shows(1, u => (int?)u["coolMaxValue"] == 126));
+            Assert.Null(s.Unit(1)["ecoTemperatureShift"]);
         }
     }
 }

@@ -158,6 +158,7 @@ namespace Scalable.Tests
             select.PerformView.Execute(select.Items[1]);
             var page = app.WaitForPage<PatternViewForPhonePage>();
             var vm = (PatternViewForPhoneViewModel)page.BindingContext;
+            Assert.Contains(vm.SelectedAssignable.Value.Patterns.Value, e => e.EndTime == 24);
 
             AppSession.Tap(AppSession.Find<C.ImageButton>(page, b => b.Command == vm.PerformAdd));
             var s = (PatternSettingViewModel)app.WaitForPage<PatternSettingPage>().BindingContext;
@@ -258,7 +259,8 @@ namespace Scalable.Tests
             using var scope = AppSession.Scope();
             using var controller = StandIn.Start(s => s["masterSchedules"][0]["weeklies"] = JsonNode.Parse((
                 "[{'dayOfSchedule':1,'no':1,'time':'08:00:00','returnBack':6,'returnCoolTemp':120,'returnCoolTime':60,'returnHeatTemp':110,'returnHeatTime':90}," +
-                "{'dayOfSchedule':1,'no':2,'time':'12:00:00','returnBack':1},{'dayOfSchedule':1,'no':3,'time':'18:00:00'}]").Replace('\'', '"')));
+                "{'dayOfSchedule':1,'no':2,'time':'12:00:00','returnBack':1},{'dayOfSchedule':1,'no':3,'time':'18:00:00'}," +
+                "{'dayOfSchedule':1,'no':4,'time':'20:00:00','returnBack':2,'returnCoolTemp':120,'returnCoolTime':60,'returnHeatTemp':110,'returnHeatTime':90}]").Replace('\'', '"')));
             var app = StartOnIntranet(controller);
             var select = OpenSchedules(app);
             select.PerformView.Execute(select.Items[1]);
@@ -280,6 +282,8 @@ namespace Scalable.Tests
                 setting.HeatReturnBack.Value, setting.HeatTemperature.Value, setting.HeatTime.Value));
             Assert.Equal(PatternReturnBack.Release, ReturnBack(1).SelectedItem.Value.Value);
             Assert.Equal(PatternReturnBack.Keep, ReturnBack(2).SelectedItem.Value.Value);
+            var coolOnly = app.Resolve<UserTouch>().SelectedAssignable.Value.Master.Patterns.Single(p => p.Time == new TimeSpan(20, 0, 0));
+            Assert.Equal(Scalable.ReturnBack.Cool, coolOnly.AsSendDto().ReturnBack);
         }
     }
 }
