@@ -36,7 +36,6 @@ namespace Scalable.Services
                 try {
                     receiver.MessageReceived += (object sender, UdpSocketMessageReceivedEventArgs args) =>
                     {
-                        var remote = $"{args.RemoteAddress}:{args.RemotePort}";
                         var detected = Detect(args.ByteData);
                         // Empty results mean a reply was rejected; repeated replies from the same
                         // unit are counted once.
@@ -109,8 +108,8 @@ namespace Scalable.Services
                     this.controller.Address = this.address;
                     this.controller.Token = token;
 
-                    var mls = await rest.GetAsync<IEnumerable<OwnDeviceDto>>("owndevices/" + token.UserId);
-                    var res = mls.Match(
+                    var devices = await rest.GetAsync<IEnumerable<OwnDeviceDto>>("owndevices/" + token.UserId);
+                    var res = devices.Match(
                         ds => ds.Select(d => new Destination(d.MachineName, d.MachineId, d.RegionBaseUri)).Distinct().OrderBy(d => d.MachineName),
                         () => Enumerable.Empty<Destination>()
                     );

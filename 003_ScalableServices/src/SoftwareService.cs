@@ -16,11 +16,11 @@ namespace Scalable.Services
 		readonly IDownloadClient download;
 		public UpdateFileInfo UpdateFileInfo;
 		
-		public SoftwareService(IControllerClient controller, IRestClient client, IDownloadClient ucc)
+		public SoftwareService(IControllerClient controller, IRestClient client, IDownloadClient download)
         {
 			this.controller = controller;
 			this.rest = client;
-			this.download = ucc;
+			this.download = download;
 		}
 
 		public string GetClientVersion()

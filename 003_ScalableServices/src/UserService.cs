@@ -83,8 +83,8 @@ namespace Scalable.Services
 		async Task<IEnumerable<IUserInfo>> GetUsers()
         {
 			userInfoCache.Clear();
-			var apps = await client.GetAsync<IEnumerable<UserDto>>("Users");
-            return apps.Match(u=>
+			var users = await client.GetAsync<IEnumerable<UserDto>>("Users");
+            return users.Match(u=>
 				u.Select(s=> userInfoCache.GetOrAdd(s.Id, new UserInfo(s))),
 				()=>Enumerable.Empty<IUserInfo>());
         }

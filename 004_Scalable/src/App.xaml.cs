@@ -63,7 +63,7 @@ namespace Scalable
             var userAccount = Container.Resolve<UserAccount>();
             var userSetting = Container.Resolve<UserSetting>();
 
-            var e = Container.Resolve<ConnectionError>();
+            var connectionError = Container.Resolve<ConnectionError>();
             
             userAccount.Initialize();
 

@@ -142,7 +142,7 @@ namespace Scalable.Models
         /// <returns>非同期処理</returns>
         public async Task SaveAddress(string address) => await
                 (from mail in touch.SelectedMail
-                 select (Task) SetMailInfo(mail, address))
+                 select SetMailInfo(mail, address))
                    .Match(task => task, () => Task.FromResult(0));
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace Scalable.Models
         /// <returns>非同期処理</returns>
         public async Task DeleteAddress() => await
                 (from mail in touch.SelectedMail
-                 select (Task) DeleteMailInfo(mail))
+                 select DeleteMailInfo(mail))
                    .Match(t => t, () => Task.FromResult(0));
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace Scalable.Models
             mail.Address = address;
             // In add mode only the service's returned item is added to the list; when it returns
             // nothing, the list stays unchanged.
-            if (touch.IsScheduleAdd) 
+            if (touch.IsAddressAdd) 
             {
                 var add = await alarmService.CreateAddress(mail);
                 add.Match(addAddress => { mailSource.Add(addAddress); }, () => { });
@@ -183,8 +183,8 @@ namespace Scalable.Models
         {
             // First throws when the Id is not in the list; the item leaves the view before the
             // service delete is awaited.
-            var addMail = mailList.First(a => a.Id == mail.Id);
-            mailSource.Remove(addMail);
+            var removed = mailList.First(a => a.Id == mail.Id);
+            mailSource.Remove(removed);
             await alarmService.DeleteAddress(mail.Id);
         }
 

@@ -29,7 +29,7 @@ namespace Scalable.Models
         Task SendOperation();
 
         Task SendOnOff();
-        void RestOnOff();
+        void ResetOnOff();
 
         Task SendConfig();
         Task SendFilterSignReset();

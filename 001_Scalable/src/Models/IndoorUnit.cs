@@ -88,7 +88,7 @@ namespace Scalable.Models
             await operationService.SendOperation(dto);
         }
 
-        public void RestOnOff()
+        public void ResetOnOff()
         {
             status.ClearOnOffOperation();
             status.ResetOnOffFlag();

@@ -29,7 +29,7 @@ namespace Scalable.Models
         private bool indoorsSelectable = true;
         private bool isPatternEdited;
         private bool isUserAdd;
-        private bool isScheduleAdd;
+        private bool isAddressAdd;
         private bool isOperationSending;
 
         public UserTouch(
@@ -237,25 +237,24 @@ namespace Scalable.Models
 
         public async Task SetSelectedAddress(int id)
         {
-            // This mail-address flow uses IsScheduleAdd as its add flag.
-            this.IsScheduleAdd = false;
+            this.IsAddressAdd = false;
             this.SelectedMail = await this.alarmService.GetAddress(id);
         }
 
         public async Task AddAddress()
         {
-            this.IsScheduleAdd = true;
+            this.IsAddressAdd = true;
             this.SelectedMail = await this.alarmService.AddAddress();
         }
 
-        public bool IsScheduleAdd
+        public bool IsAddressAdd
         {
-            get => this.isScheduleAdd;
+            get => this.isAddressAdd;
             set
             {
-                if (this.isScheduleAdd != value)
+                if (this.isAddressAdd != value)
                 {
-                    this.isScheduleAdd = value;
+                    this.isAddressAdd = value;
                     this.RaisePropertyChanged();
                 }
             }

@@ -161,39 +161,39 @@ namespace Scalable.Controls
             var autoPath = (mode.IsAuto() || mode == RunMode.NoUse) ? "Auto_" : "";
 
             // Cool and Dry share one icon set; every other mode uses the second set.
-            var hc = mode == RunMode.Cool || mode == RunMode.Dry;
+            var isCoolOrDry = mode == RunMode.Cool || mode == RunMode.Dry;
             var imagePath = "";
             switch (louver)
             {
                 case Louver.Swing:
                     // In Cool or Dry, Swing gives "Fl3A_ic.png"; otherwise "Fl5A_ic.png".
-                    imagePath = hc ? "Fl3A_ic.png" : "Fl5A_ic.png";
+                    imagePath = isCoolOrDry ? "Fl3A_ic.png" : "Fl5A_ic.png";
                     break;
 
                 case Louver.Stop:
                     // ストップは、冷房・除湿のときソフト吹きになる。
-                    imagePath = hc ? "FlStop_Soft_ic.png" : "FlStop_ic.png";
+                    imagePath = isCoolOrDry ? "FlStop_Soft_ic.png" : "FlStop_ic.png";
                     break;
 
                 case Louver.F1:
-                    imagePath = hc ? "Fl31_ic.png" : "Fl51_ic.png"; 
+                    imagePath = isCoolOrDry ? "Fl31_ic.png" : "Fl51_ic.png"; 
                     break;
 
                 case Louver.F2:
-                    imagePath = hc ? "Fl32_ic.png" : "Fl52_ic.png"; 
+                    imagePath = isCoolOrDry ? "Fl32_ic.png" : "Fl52_ic.png"; 
                     break;
 
                 case Louver.F3:
-                    imagePath = hc ? "Fl33_ic.png" : "Fl53_ic.png"; 
+                    imagePath = isCoolOrDry ? "Fl33_ic.png" : "Fl53_ic.png"; 
                     break;
 
                 case Louver.F4:
                     // In Cool or Dry, F4 shows the same soft-airflow stop icon as Stop.
-                    imagePath = hc ? "FlStop_Soft_ic.png" : "Fl54_ic.png";
+                    imagePath = isCoolOrDry ? "FlStop_Soft_ic.png" : "Fl54_ic.png";
                     break;
 
                 case Louver.F5:
-                    imagePath = hc ? "FlStop_Soft_ic.png" : "Fl55_ic.png"; 
+                    imagePath = isCoolOrDry ? "FlStop_Soft_ic.png" : "Fl55_ic.png"; 
                     break;
 			
                 default:

@@ -70,12 +70,12 @@ namespace Scalable.ViewModels
             });
 
             // 決定ボタンが押下できるかどうか
-            var executable1 = this.Address.Select(n => !string.IsNullOrWhiteSpace(n));
+            var hasAddress = this.Address.Select(n => !string.IsNullOrWhiteSpace(n));
             var pattern = @"^[A-Za-z0-9_\-][A-Za-z0-9_\.\-]*@([A-Za-z0-9_\-]+\.)+[A-Za-z0-9_\-]+$";
             var regex = new Regex(pattern);
             // The button only checks for non-blank input; the format is checked on press so the
             // user gets an explanatory dialog instead of a disabled button.
-            this.PerformSave = new AsyncReactiveCommand(canExecuteSource: executable1);
+            this.PerformSave = new AsyncReactiveCommand(canExecuteSource: hasAddress);
 
             // 決定ボタン押下
             this.PerformSave.Subscribe(async (obj) =>

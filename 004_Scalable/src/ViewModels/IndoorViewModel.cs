@@ -317,9 +317,9 @@ namespace Scalable.ViewModels
                     if (touch.IsOperationSending)
                     {
                         // While another operation is still being sent, this toggle is not sent.
-                        // The alert is shown, and once it is closed RestOnOff is called on the
+                        // The alert is shown, and once it is closed ResetOnOff is called on the
                         // unit.
-                        CheckOperationSending(() => baseData.RestOnOff());
+                        CheckOperationSending(() => baseData.ResetOnOff());
                     }
                     else
                     {

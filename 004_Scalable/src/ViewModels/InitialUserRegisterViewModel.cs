@@ -157,16 +157,16 @@ namespace Scalable.ViewModels
             // whitespace.
             this.PerformSave.Subscribe(async _ =>
             {
-                bool isSome = false;
+                bool created = false;
 
                 // The flag is set inside the loading indicator's callback and read once the
                 // indicator has been awaited.
                 await formsDialogService.DisplayIndicatorAsync(AppResources.LoadingMessage, async () =>
                 {
-                    isSome = await integratorService.CreateUser(this.Username.Value, this.Password.Value);
+                    created = await integratorService.CreateUser(this.Username.Value, this.Password.Value);
                 });
 
-                if (isSome)
+                if (created)
                 {
                     // Runs only after creation succeeds, with the same credentials, before the
                     // login page replaces the navigation stack.

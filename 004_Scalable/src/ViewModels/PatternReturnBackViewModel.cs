@@ -22,11 +22,11 @@ namespace Scalable.ViewModels {
 		public PatternReturnBackViewModel(INavigationService navigationService, IFormsDialogService formsDialogService, UserTouch touch) {
 			// The setting item is kept in a variable because its check state enables
 			// PerformSetting.
-			var releaseItem = new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Setting, "", true);
+			var settingItem = new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Setting, "", true);
 			Items = new ReactiveCollection<CheckItemViewModel<PatternReturnBack>> {
 				new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Keep, "")
 				, new CheckItemViewModel<PatternReturnBack>(PatternReturnBack.Release, "")
-				, releaseItem
+				, settingItem
 			};
 
 			SelectedItem = touch.ObserveProperty(x => x.SelectedPattern, true)
@@ -41,7 +41,7 @@ namespace Scalable.ViewModels {
 				.Filter(s => s.ReturnBack == PatternReturnBack.Setting)
 				.Bind(s => s.ReturnBackSetting);
 
-			PerformSetting = releaseItem.ObserveProperty(x => x.IsChecked).ToAsyncReactiveCommand();
+			PerformSetting = settingItem.ObserveProperty(x => x.IsChecked).ToAsyncReactiveCommand();
 			PerformSetting.Subscribe(async a => {
 				var p = new NavigationParameters();
 				p.Add("ReturnBack", returnBackSetting.GetOr(ReturnBackSetting.Release));

@@ -29,8 +29,8 @@ namespace Scalable.ViewModels
             {
                 // Each option stores the raw value and shows it converted to the user's unit; only
                 // the label depends on the unit.
-                var celsius = setting.TemperatureDisplay.IsCelcius() ? dt.ToCelsius() : dt.ToFahrenheit();
-                return new PickerItemViewModel<Option<int>>(Option.Some(dt), celsius.ToFormattedString(setting.TemperatureDisplay));
+                var temperature = setting.TemperatureDisplay.IsCelcius() ? dt.ToCelsius() : dt.ToFahrenheit();
+                return new PickerItemViewModel<Option<int>>(Option.Some(dt), temperature.ToFormattedString(setting.TemperatureDisplay));
             });
             // The keep option always comes first, holding no value, so the pattern can leave its
             // temperature unchanged.

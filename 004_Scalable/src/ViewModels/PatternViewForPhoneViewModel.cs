@@ -137,8 +137,8 @@ namespace Scalable.ViewModels
                 // Patterns are added in time order, so each day starts out sorted.
                 foreach (var pattern in x.Master.Patterns.OrderBy(h => h.Time).ToList())
                 {
-                    var vm = Items.First(i => i.DayOfSchedule == pattern.DayOfSchedule);
-                    AddItem(pattern, vm);
+                    var day = Items.First(i => i.DayOfSchedule == pattern.DayOfSchedule);
+                    AddItem(pattern, day);
                 }
             })
             .AddTo(CompositeDisposable);
@@ -148,9 +148,9 @@ namespace Scalable.ViewModels
             if (account.AllowEditSchedule())
             {
                 // 登録可能ならグラフにスケジュール追加マークを表示する
-                foreach (var vm in Items)
+                foreach (var day in Items)
                 {
-                    vm.Add(CreateItem(vm.DayOfSchedule));
+                    day.Add(CreateItem(day.DayOfSchedule));
                 }
             }
 
@@ -170,12 +170,8 @@ namespace Scalable.ViewModels
                                 {
                                     var newSchedule = (ISchedulePattern)e.NewItems[0];
                                     var dayOfSchedule = Items.First(i => i.DayOfSchedule == newSchedule.DayOfSchedule);
-                                    // This index is computed but never used. AddItem appends the
-                                    // row, and the Time subscription re-sorts the day.
-                                    var index = dayOfSchedule
-                                        .Where(i => i.Time?.Value < newSchedule.Time)
-                                        .Where(i => !i.IsAddItem)
-                                        .Count();
+                                    // AddItem appends the row, and the Time subscription re-sorts
+                                    // the day.
                                     AddItem(newSchedule, dayOfSchedule);
                                 }
                                 break;
@@ -247,11 +243,11 @@ namespace Scalable.ViewModels
                     dayOfSchedule.Sort((d, b) =>
                     {
                         // スケジュールを追加するアイテムの場合
-                        int d1 = d.IsAddItem.CompareTo(b.IsAddItem);
-                        if (d1 != 0)
+                        int compare = d.IsAddItem.CompareTo(b.IsAddItem);
+                        if (compare != 0)
                         {
                             // アイテムの比較のみもどす
-                            return d1;
+                            return compare;
                         }
                         // Only reached when both rows are of the same kind. In practice that means
                         // two pattern rows, because each day has at most one add row.

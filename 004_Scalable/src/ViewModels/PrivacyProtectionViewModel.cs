@@ -31,8 +31,8 @@ namespace Scalable.ViewModels
                 if (ret == true)
                 {
                     var dependencyService = ServiceLocator.Current.GetInstance<IDependencyService>();
-                    ISystemService navService = dependencyService.Get<ISystemService>();
-                    navService.Exit();
+                    ISystemService systemService = dependencyService.Get<ISystemService>();
+                    systemService.Exit();
                 }
             });
             PerformYes = new AsyncReactiveCommand();

@@ -37,39 +37,39 @@ namespace Scalable.ViewModels
                                                         .ThenBy(p => p.Time)
                                                         .GroupBy(p => p.DayOfSchedule)
                                                         .ToArray();
-                                        var pints = new List<PatternElement>();
-                                        // Once the day loop has run, flag is true at the start of
-                                        // every day, so a day that opens with Off is drawn as a
+                                        var elements = new List<PatternElement>();
+                                        // Once the day loop has run, isDayStart is true at the start
+                                        // of every day, so a day that opens with Off is drawn as a
                                         // zero-width mark instead of an Off span.
-                                        var flag = false;
+                                        var isDayStart = false;
                                         foreach (var item in patternsByDay)
                                         {
                                             var patternsArray = item.ToArray();
-                                            flag = true;
+                                            isDayStart = true;
                                             // Windowed(2) pairs each entry with the next, so a
                                             // span is known only up to the following entry; the
                                             // last entry of the day is handled after the loop.
                                             foreach (var pattern in patternsArray.Windowed(2))
                                             {
-                                                var pf = pattern[0];
-                                                var pb = pattern[1];
-                                                PatternElement pint;
+                                                var current = pattern[0];
+                                                var next = pattern[1];
+                                                PatternElement element;
                                                 // On entries and a leading Off become zero-width
                                                 // marks (start equals end); any later Off gets a bar
                                                 // to the next entry, e.g. On at 7:00, Off
                                                 // at 8:00, then On at 9:30 gives 8.0 to 9.5.
-                                                if (pf.OnOff == PatternRunStop.On || (flag && pf.OnOff == PatternRunStop.Off))
+                                                if (current.OnOff == PatternRunStop.On || (isDayStart && current.OnOff == PatternRunStop.Off))
                                                 {
                                                     //見る場所に影響するのでOnは塗り潰し
-                                                    pint = new PatternElement(pf.DayOfSchedule, pf.Time.TotalHours, pf.Time.TotalHours, pf.Mode);
-                                                    flag = false;
+                                                    element = new PatternElement(current.DayOfSchedule, current.Time.TotalHours, current.Time.TotalHours, current.Mode);
+                                                    isDayStart = false;
                                                 }
                                                 else
                                                 {
-                                                    pint = new PatternElement(pf.DayOfSchedule, pf.Time.TotalHours, pb.Time.TotalHours, pf.Mode);
-                                                    flag = false;
+                                                    element = new PatternElement(current.DayOfSchedule, current.Time.TotalHours, next.Time.TotalHours, current.Mode);
+                                                    isDayStart = false;
                                                 }
-                                                pints.Add(pint);
+                                                elements.Add(element);
                                             }
                                     //最後の要素
                                     if (patternsArray.Length != 0)
@@ -78,23 +78,23 @@ namespace Scalable.ViewModels
                                                 // so an Off span is closed at 24.0; e.g. Off at
                                                 // 18:45 gives 18.75 to 24.0.
                                                 var last = patternsArray.Last();
-                                                PatternElement last_one;
+                                                PatternElement lastElement;
                                                 // A day whose only entry is Off is also drawn as a
                                                 // mark, not as an all-day Off bar.
-                                                if (last.OnOff == PatternRunStop.On || (flag && last.OnOff == PatternRunStop.Off) || (patternsArray.Length == 1 && last.OnOff == PatternRunStop.Off))
+                                                if (last.OnOff == PatternRunStop.On || (isDayStart && last.OnOff == PatternRunStop.Off) || (patternsArray.Length == 1 && last.OnOff == PatternRunStop.Off))
                                                 {
                                             //終日Onの場合、見る場所に影響するので塗り潰し
-                                            last_one = new PatternElement(last.DayOfSchedule, last.Time.Hours + last.Time.Minutes/60d , last.Time.Hours + last.Time.Minutes/60d, last.Mode);
+                                            lastElement = new PatternElement(last.DayOfSchedule, last.Time.Hours + last.Time.Minutes/60d , last.Time.Hours + last.Time.Minutes/60d, last.Mode);
                                                 }
                                                 else
                                                 {
                                             //終日Offの場合
-                                            last_one = new PatternElement(last.DayOfSchedule, last.Time.Hours + last.Time.Minutes /60d , 24.0d, last.Mode);
+                                            lastElement = new PatternElement(last.DayOfSchedule, last.Time.Hours + last.Time.Minutes /60d , 24.0d, last.Mode);
                                                 }
-                                                pints.Add(last_one);
+                                                elements.Add(lastElement);
                                             }
                                         }
-                                        return pints.AsEnumerable();
+                                        return elements.AsEnumerable();
                                     })
                                     .ToReadOnlyReactiveProperty().AddTo(CompositeDisposable);
             }

@@ -36,7 +36,7 @@ namespace Scalable.ViewModels
         private AsyncReactiveCommand performClockSetting;
         private AsyncReactiveCommand performVersion;
         private AsyncReactiveCommand performAlarm;
-        private AsyncReactiveCommand performOperationMode ;
+        private AsyncReactiveCommand performModeSetting ;
         private AsyncReactiveCommand performBack ;
         private AsyncReactiveCommand performLogout ;
         private AsyncReactiveCommand performHelp;
@@ -119,7 +119,7 @@ namespace Scalable.ViewModels
         /// <summary>
         /// 運転モード設定コマンド
         /// </summary>
-        public AsyncReactiveCommand PerformModeSetting { get => performOperationMode; set => SetProperty(ref performOperationMode, value); }
+        public AsyncReactiveCommand PerformModeSetting { get => performModeSetting; set => SetProperty(ref performModeSetting, value); }
 
         /// <summary>
         /// 戻すコマンド
