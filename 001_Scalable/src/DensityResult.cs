@@ -50,7 +50,7 @@ namespace Scalable
             HeightPixels / Density / BaseDpHeight;
 
         public double PixelWidthRate =>
-            (double)WidthPixels / (double)BasePixelsWidth;
+            WidthPixels / (double)BasePixelsWidth;
 
         public double PixelHeightRate =>
             (double)HeightPixels / (double)BasePixelsHeight;

@@ -72,9 +72,7 @@ namespace Scalable.Services
 
         public async Task<Result<AccessLevel, ConnectionStatus>> Login(NetworkArea networkArea, Destination destination, string username, string password)
         {
-            var auth_resppnse = await this.auth.GetTokenAsync(destination.BaseUri, username, password, destination.MachineId.ToString(), isAnonymous: false).ConfigureAwait(false);
-
-            var result = auth_resppnse;
+            var result = await this.auth.GetTokenAsync(destination.BaseUri, username, password, destination.MachineId.ToString(), isAnonymous: false).ConfigureAwait(false);
 
             //update user data
             if (result.IsPass && !SuperUsernames.Contains(username))
@@ -124,9 +122,7 @@ namespace Scalable.Services
         /// </summary>
         public async Task<Result<AccessLevel, ConnectionStatus>> AnonymousLogin(string baseUri, string username, string password, string machineId = null)
         {
-            var auth_response = await this.auth.GetTokenAsync(baseUri, username, password, isAnonymous: true).ConfigureAwait(false);
-
-            var result = auth_response;
+            var result = await this.auth.GetTokenAsync(baseUri, username, password, isAnonymous: true).ConfigureAwait(false);
 
             var login_status = await result.Match<Task<Result<AccessLevel, ConnectionStatus>>>(
                                                 token => {
@@ -155,12 +151,10 @@ namespace Scalable.Services
         /// </summary>
         public async Task<string> GetMachineId(Destination destination, string username, string password)
         {
-            var auth_response = await this.auth.GetTokenAsync(destination.BaseUri, username, password, destination.MachineId.ToString(), false).ConfigureAwait(false);
-            var result = auth_response;
-            var machineId = await result.Match(
+            var result = await this.auth.GetTokenAsync(destination.BaseUri, username, password, destination.MachineId.ToString(), false).ConfigureAwait(false);
+            return await result.Match(
                                 token => Task.FromResult<string>(token.MachineId),
                                 message => Task.FromResult<string>(string.Empty));
-            return machineId;
         }
 
         private static string Decrypt(string password)

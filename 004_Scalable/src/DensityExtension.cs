@@ -51,7 +51,7 @@ namespace Scalable
                     magnification = Density.DpHeightRate;
                     break;
 				case "minimun":
-					magnification = magnification = Math.Min(Density.DpWidthRate, Density.DpHeightRate);
+					magnification = Math.Min(Density.DpWidthRate, Density.DpHeightRate);
 					break;
 				default:
                     magnification = Math.Min(Density.DpWidthRate, Density.DpHeightRate);

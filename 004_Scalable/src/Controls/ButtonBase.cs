@@ -101,7 +101,7 @@ namespace Scalable.Controls
         #region TextColor
 
         public static readonly BindableProperty TextColorProperty =
-           BindableProperty.Create("TextColor", typeof(Color), typeof(ButtonBase), (Color)Color.Default,
+           BindableProperty.Create("TextColor", typeof(Color), typeof(ButtonBase), Color.Default,
                propertyChanged: (bindable, oldValue, newValue) =>
                {
                    OnTextColorChanged(bindable, (Color)oldValue, (Color)newValue);

@@ -236,7 +236,7 @@ public static object GetCheckedItem(BindableObject bindable)
 {
 // CheckedItem is the only TwoWay attached property, so checks made in the UI can flow back to the
 // source.
-return (object)bindable.GetValue(CheckedItemProperty);
+return bindable.GetValue(CheckedItemProperty);
 }
 
 /// <summary>

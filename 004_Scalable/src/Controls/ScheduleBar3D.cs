@@ -36,9 +36,7 @@ namespace Scalable.Controls
             )
                 IBarSize /= 3.0;
 
-            var result = base.CalcBarBounds(valueIndex);
-
-            return result;
+            return base.CalcBarBounds(valueIndex);
         }
 
         internal Axis NotMandatoryAxis => yMandatory ? GetHorizAxis : GetVertAxis;

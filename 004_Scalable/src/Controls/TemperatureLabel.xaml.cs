@@ -261,8 +261,7 @@ namespace Scalable.Controls {
     /// layout; edges count as inside.
     /// </summary>
     public bool ContainsPosition(double positionX, double positionY) {
-      return true &
-        (X <= positionX && positionX <= X + Width) &&
+      return (X <= positionX && positionX <= X + Width) &&
         (Y <= positionY && positionY <= Y + Height); 
     }
 

@@ -234,8 +234,7 @@ namespace Scalable.Controls
         /// </summary>
         private void InitializeLayout()
         {
-            var root = this;
-            root.baseLayout = new StackLayout() { Orientation = StackOrientation.Vertical, BackgroundColor = Color.Transparent };
+            this.baseLayout = new StackLayout() { Orientation = StackOrientation.Vertical, BackgroundColor = Color.Transparent };
             this.upperLabel = new TemperatureLabel()
             {
                 TextColor = Color.White,

@@ -91,9 +91,8 @@ if (newValue == true)
 {
 if ((toggleButton.ContentImage != null))
 {
-// The cast goes through the StringToImageSourceConverter-typed property; a null CheckedImage
-// clears the image.
-toggleButton.ContentImage.Source = (ImageSource)toggleButton.CheckedImage;
+// A null CheckedImage clears the image.
+toggleButton.ContentImage.Source = toggleButton.CheckedImage;
 }
 
 toggleButton.Checked?.Invoke(toggleButton, EventArgs.Empty);
@@ -102,7 +101,7 @@ else
 {
 if ((toggleButton.ContentImage != null))
 {
-toggleButton.ContentImage.Source = (ImageSource)toggleButton.UncheckedImage;
+toggleButton.ContentImage.Source = toggleButton.UncheckedImage;
 }
 
 toggleButton.Unchecked?.Invoke(toggleButton, EventArgs.Empty);
@@ -138,7 +137,7 @@ return;
 // checked.
 if (toggleButton.ContentImage != null && toggleButton.IsChecked)
 {
-toggleButton.ContentImage.Source = (ImageSource)newValue;
+toggleButton.ContentImage.Source = newValue;
 }
 }
 
@@ -170,7 +169,7 @@ return;
 // A new unchecked image is shown only while unchecked, mirroring the checked-image rule.
 if (toggleButton.ContentImage != null && toggleButton.IsChecked == false)
 {
-toggleButton.ContentImage.Source = (ImageSource)newValue;
+toggleButton.ContentImage.Source = newValue;
 }
 }
 

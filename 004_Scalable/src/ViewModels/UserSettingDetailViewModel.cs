@@ -234,12 +234,11 @@ namespace Scalable.ViewModels
                     {
                         // Accesses.Value is read here rather than earlier, so it picks up the list
                         // assigned just above through the Accesses subscription chain.
-                        var respo = await this.userInfoContainer.SaveUserInfo(
+                        return await this.userInfoContainer.SaveUserInfo(
                         this.Username.Value,
                         this.Password.Value,
                         this.Level.Value,
                         this.Accesses.Value);
-                        return respo;
                     });
                    
                     // A false result is treated as a duplicate name. The screen stays open so the
