@@ -100,9 +100,9 @@ namespace Scalable.Services
 
             // The model name is read only when exactly 16 bytes follow the 33; with any other
             // length it stays empty, and the reply is then rejected as not the target model.
-            if (buffer.Length == Constants.WholeLength + 16) {
+            if (buffer.Length == Constants.WholeLength + Constants.ModelNameLength) {
                 var encoding = Encoding.GetEncoding("ASCII");
-                this.ModelName = encoding.GetString(buffer, Constants.WholeLength, 16)
+                this.ModelName = encoding.GetString(buffer, Constants.WholeLength, Constants.ModelNameLength)
                                          .TrimEnd();
             }
         }

@@ -17,7 +17,7 @@ namespace Scalable.Services
         public async Task<ModeSetting> LoadModeSetting()
         {
             var option = await this.client.GetAsync<OutOptionDto>("OutOptions");
-            // A failed request falls back to Both; a missing ModeSetting in a successful reply
+            // A failed request falls back to Normal; a missing ModeSetting in a successful reply
             // gives the enum's default value instead.
             return option.Map(_ => _.ModeSetting.GetValueOrDefault()).GetOr(ModeSetting.Normal);
         }
