@@ -762,13 +762,7 @@ namespace Scalable.Models
                 keepTimer = Observable.Timer(keepTime)
                                       .Subscribe(_ =>
                                       {
-                                          lock (syncObject)
-                                          {
-                                              if (IsAccepting == false)
-                                              {
-                                                  ClearOperation();
-                                              }
-                                          }
+                                          ClearOperationUnlessAccepting();
                                       });
             }
         }
@@ -789,13 +783,7 @@ namespace Scalable.Models
                 keepTimer = Observable.Timer(keepTime)
                                       .Subscribe(_ =>
                                       {
-                                          lock (syncObject)
-                                          {
-                                              if (IsAccepting == false)
-                                              {
-                                                  ClearOperation();
-                                              }
-                                          }
+                                          ClearOperationUnlessAccepting();
                                       });
             }
         }
@@ -918,14 +906,23 @@ namespace Scalable.Models
                 keepTimer = Observable.Timer(keepTime)
                                       .Subscribe(_ =>
                                       {
-                                          lock (syncObject)
-                                          {
-                                              if (IsAccepting == false)
-                                              {
-                                                  ClearOperation();     // 操作保持時間が過ぎたら、操作を終了する
-                                              }
-                                          }
+                                          ClearOperationUnlessAccepting();     // 操作保持時間が過ぎたら、操作を終了する
                                       });
+            }
+        }
+
+        /// <summary>
+        /// The delayed clears run on a timer thread: they take the lock, and skip the clear once a
+        /// new edit has begun.
+        /// </summary>
+        private void ClearOperationUnlessAccepting()
+        {
+            lock (syncObject)
+            {
+                if (IsAccepting == false)
+                {
+                    ClearOperation();
+                }
             }
         }
 
