@@ -78,10 +78,11 @@ namespace Scalable.Drivers
 			add
 			{
 				// Only the last handler added is kept for future clients. Earlier handlers stay
-				// only on the clients that already exist.
-				HttpClientError = value;
+				// only on the clients that already exist. It is stored after the clients are got,
+				// so a client rebuilt here does not take it twice.
 				GetOrCreateRestClient().Error += value;
 				GetOrCreateDownloadClient().Error += value;
+				HttpClientError = value;
 			}
 
 			remove

@@ -79,6 +79,19 @@ namespace Scalable.Tests
         }
 
         [Fact]
+        public async Task AFailureIsReportedOnceThroughTheControllerClient()
+        {
+            using var server = new TestHttpServer((req, body) => (500, ""));
+            var controller = new SimpleControllerClient(new RetryClient(new CompressionHttpClient()), new HubClient(), new DownloadClient(new CompressionHttpClient())) { Address = server.Address };
+            var errors = 0;
+            ((INotifyDriver)controller).HttpClientError += e => errors++;
+
+            await ((IRestClient)controller).GetAsync<string[]>("AcUnits");
+
+            Assert.Equal(1, errors);
+        }
+
+        [Fact]
         public async Task GetDeserializesABody()
         {
             using var server = new TestHttpServer((req, body) => (200, "[\"a\",\"b\"]"));

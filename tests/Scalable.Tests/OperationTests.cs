@@ -227,6 +227,13 @@ namespace Scalable.Tests
             var (page, unit) = Open(s.App, zone);
             s.Put(1, "{\"coolTemperature\":124,\"coolSpeed\":\"HH\"}");
             Assert.True(s.App.Run(() => Find<C.TemperatureListView>(page).SelectedValue == 124 && unit.Speed.Value == FanSpeed.HH, 5000));
+
+            foreach (var mode in new[] { RunMode.Auto_Cool, RunMode.NoUse, RunMode.Cool })
+            {
+                s.Put(1, $"{{\"mode\":\"{mode}\"}}");
+                Assert.True(s.App.Run(() => unit.Mode.Value == mode, 5000));
+            }
+            Assert.Equal("Detail_HeatOff_ic.png", Find<C.RadioButton>(Find<C.ModeSymbol>(page, m => m.Mode == RunMode.Heat)).UncheckedImage.File);
         }
 
         [Fact]

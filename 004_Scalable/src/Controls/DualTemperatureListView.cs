@@ -246,8 +246,8 @@ namespace Scalable.Controls
 					control.heatList.SelectedValue = (int?)newValue;
 					// The heating selection becomes the cooling list's floor, so cooling can never
 					// be set below heating, e.g. heating 20 leaves cooling choices starting at 20.
-					// The (int) cast throws if the value is null.
-					control.coolList.Minimum = (int)newValue;
+					// With no heating selection the floor is Minimum.
+					control.coolList.Minimum = (int?)newValue ?? control.Minimum;
 				});
 
 		public int? SelectedHeatValue
@@ -268,8 +268,8 @@ namespace Scalable.Controls
 					var control = (DualTemperatureListView)bindable;
 					control.coolList.SelectedValue = (int?)newValue;
 					// The cooling selection becomes the heating list's ceiling, mirroring the rule
-					// above. The (int) cast throws if the value is null.
-					control.heatList.Maximum = (int)newValue;
+					// above. With no cooling selection the ceiling is Maximum.
+					control.heatList.Maximum = (int?)newValue ?? control.Maximum;
 				});
 
 		public int? SelectedCoolValue

@@ -183,11 +183,14 @@ namespace Scalable.Controls
         private static void OnNoneChanged(BindableObject bindable, bool oldValue, bool newValue)
         {
             var symbol = (ModeSymbol)bindable;
-            // Only entering NoUse sets the images; leaving NoUse depends on the later IsAuto or Mode
-            // change to restore them.
+            // Entering NoUse sets the unused images; leaving it restores the mode images.
             if (symbol.IsNone)
             {
                 SetNoUseImage(symbol, symbol.Mode);
+            }
+            else
+            {
+                SetModeImage(symbol, symbol.Mode);
             }
         }
 

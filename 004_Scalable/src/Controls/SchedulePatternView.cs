@@ -71,9 +71,7 @@ namespace Scalable.Controls
                         // only, because the bounds are strict.
                         if (end == begin && begin - 1 < hour && hour < begin + 1) {
                             hour = end;
-                            // This raises PatternElementDetected without a null check; only
-                            // PatternElementNotDetected was checked above.
-                            PatternElementDetected(this, new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.Keep));
+                            PatternElementDetected?.Invoke(this, new PatternElement((DayOfSchedule)day, hour, hour, PatternRunMode.Keep));
                             return;
                         }
                     }
